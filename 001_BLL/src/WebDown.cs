@@ -1,0 +1,46 @@
+using System.IO;
+
+namespace BLL
+{
+    public class WebDown
+    {
+        /// <summary>
+        /// Fetches the file only when it is missing. The base folder is returned whether or not the
+        /// fetch succeeded, and its result is ignored.
+        /// </summary>
+        public static string initPathIfNoFromDataOrWeb(string fileCode, string areaclass, int force = 0)
+        {
+            string basedir = BLL.TDAL.ConfigFile.getFullPathByClass(areaclass);
+            string filename = BLL.TDAL.ConfigFile.getFullFilePathByClassCode(fileCode, areaclass);
+            if (!File.Exists(filename))
+            {
+                int rearq = BLL.TDAL.DataFileService.initFileFromDataOrWeb(fileCode, areaclass, force);
+            }
+            return basedir;
+        }
+
+        public void downSoft(string title)
+        {
+            new TDAL.WebDownService().downSoft(title,0);
+        }
+
+        /// <summary>
+        /// Same download call as downSoft, with mode 1 instead of 0.
+        /// </summary>
+        public void  downVideo(string title)
+        {
+            new TDAL.WebDownService().downSoft(title, 1);
+        }
+
+        /// <summary>
+        /// 获取软件下载地址
+        /// </summary>
+        /// <returns>下载地址</returns>
+        public string getDownSoftUrl()
+        {
+            return new TDAL.WebDownService().getDownSoftUrl(0);
+
+        }
+
+    }
+}
