@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// 窗体和 CommonData 是静态共享的，测试一个一个跑
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class TestSetup
+    {
+        /// <summary>
+        /// 启动一个 WinForms 定时器，关掉弹出的 MessageBox 并记下 "标题|内容"。
+        /// 模态框的消息循环照样让定时器走，所以要在触发 MessageBox 的调用之前调用。
+        /// </summary>
+        public static List<string> WatchMessageBoxes(DialogResult answer = DialogResult.OK)
+        {
+            List<string> seen = new List<string>();
+            Type boxType = typeof(Form).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm");
+            FieldInfo textField = boxType.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType() == boxType).ToList())
+                {
+                    seen.Add(f.Text + "|" + textField.GetValue(f));
+                    f.DialogResult = answer;
+                }
+            };
+            timer.Start();
+            return seen;
+        }
+
+        /// <summary>
+        /// 新建一个空的临时文件夹，返回以 "/" 结尾的路径
+        /// </summary>
+        public static string NewTempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "zxrdtest_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(dir);
+            return dir + "/";
+        }
+    }
+}
