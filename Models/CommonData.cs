@@ -8,10 +8,10 @@ namespace Models
     /// </summary>
     public class CommonData
     {
-        public static List<Examination> AllExamList = new List<Examination>();
-        public static List<QuesClass> AllQClassList = new List<QuesClass>();
-        public static List<UnitInfo> AllUnitList = new List<UnitInfo>();
-        public static List<CurPaper> curPaperList = new List<CurPaper>();
+        public static List<Examination> AllExamList;
+        public static List<QuesClass> AllQClassList;
+        public static List<UnitInfo> AllUnitList;
+        public static List<CurPaper> curPaperList;
         public static SysPC curPC = new SysPC();
         public static SysSubject curSubject = new SysSubject();
         public static SysUser curUser = new SysUser();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GallaroItOffice;
 using System.Windows.Forms;
 using Models;
 using Common;
@@ -104,15 +103,15 @@ namespace BLL.TDAL
             int sourceNo = StringOper.ObjectToInt(sourceNo0);
             QuesClass qclassInfo = QuesClassService.GetQuesClassInfoByClass(qClass);
             int resNo = sourceNo;
-            int qnumber = StringOper.ObjectToInt(qclassInfo.qNumber);
+            int qnumber = StringOper.ObjectToInt(qclassInfo?.qNumber);
             if (qnumber == 0) qnumber = 1000;
             if (sourceNo > qnumber)
             {
                 resNo = sourceNo % qnumber;
             }
-            // An exact multiple, or an input of 0, maps to the last question of the class rather
-            // than 0.
-            if (resNo == 0) resNo = qnumber;
+            // An exact multiple maps to the last question of the class rather than 0; an input of 0
+            // stays 0 and gives the placeholder question.
+            if (resNo == 0 && sourceNo != 0) resNo = qnumber;
             return resNo;
         }
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Common;
 using Models;
-using GallaroItOffice;
 
 namespace BLL.TDAL
 {
