@@ -186,7 +186,7 @@ namespace DalneTo
         /// <summary>
         /// 写入异常日志
         /// </summary>
-        private static void WriteLog(string log)
+        internal static void WriteLog(string log)
         {
             try
             {
