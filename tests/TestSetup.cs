@@ -13,16 +13,20 @@ namespace Tests
 {
     public static class TestSetup
     {
+        private static Timer boxTimer;
+
         /// <summary>
         /// 启动一个 WinForms 定时器，关掉弹出的 MessageBox 并记下 "标题|内容"。
         /// 模态框的消息循环照样让定时器走，所以要在触发 MessageBox 的调用之前调用。
+        /// 上一个测试的定时器就此停下。
         /// </summary>
         public static List<string> WatchMessageBoxes(DialogResult answer = DialogResult.OK)
         {
             List<string> seen = new List<string>();
             Type boxType = typeof(Form).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm");
             FieldInfo textField = boxType.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-            Timer timer = new Timer { Interval = 100 };
+            boxTimer?.Stop();
+            Timer timer = boxTimer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType() == boxType).ToList())

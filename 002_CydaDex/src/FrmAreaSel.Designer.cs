@@ -104,7 +104,7 @@ namespace CydaDex
             this.lblKmdm.Name = "lblKmdm";
             this.lblKmdm.Size = new System.Drawing.Size(107, 12);
             this.lblKmdm.TabIndex = 11;
-            this.lblKmdm.Text = "lblKmdm当前选中的";
+            this.lblKmdm.Text = "";
             this.lblKmdm.Visible = false;
             // 
             // lblKmmc
@@ -157,7 +157,7 @@ namespace CydaDex
             dataGridViewCellStyle2.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleCenter;
             dataGridViewCellStyle2.Padding = new System.Windows.Forms.Padding(3);
             this.dGridSign.RowsDefaultCellStyle = dataGridViewCellStyle2;
-            this.dGridSign.RowTemplate.Height = 23;
+            this.dGridSign.RowTemplate.Height = 26;
             this.dGridSign.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.dGridSign.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.CellSelect;
             this.dGridSign.Size = new System.Drawing.Size(180, 363);
@@ -230,7 +230,7 @@ namespace CydaDex
             this.dGridAreaSoft.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
             dataGridViewCellStyle4.Padding = new System.Windows.Forms.Padding(3);
             this.dGridAreaSoft.RowsDefaultCellStyle = dataGridViewCellStyle4;
-            this.dGridAreaSoft.RowTemplate.Height = 23;
+            this.dGridAreaSoft.RowTemplate.Height = 26;
             this.dGridAreaSoft.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.dGridAreaSoft.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.dGridAreaSoft.Size = new System.Drawing.Size(314, 334);
@@ -302,6 +302,7 @@ namespace CydaDex
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "中星睿典科目选择";
             this.TopMost = true;
+            this.Load += new System.EventHandler(this.FrmAreaSel_Load);
             this.splitPrivce.Panel1.ResumeLayout(false);
             this.splitPrivce.Panel1.PerformLayout();
             this.splitPrivce.Panel2.ResumeLayout(false);

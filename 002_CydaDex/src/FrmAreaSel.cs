@@ -36,9 +36,14 @@ namespace CydaDex
         public FrmAreaSel()
         {
             InitializeComponent();
-            SetSignList();
             CommonData.dataPath = Application.StartupPath + "\\zxrddata\\";
             CommonData.conStringJiaoData = new InitializationManager().GetConnStr("STUDENT");
+        }
+
+        // 表格在句柄建好后再绑定（Mono 建句柄时会重新生成列），网站地址也已读好
+        private void FrmAreaSel_Load(object sender, EventArgs e)
+        {
+            SetSignList();
         }
 
         #region 给判分标记表增加列
