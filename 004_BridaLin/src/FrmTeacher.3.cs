@@ -157,6 +157,59 @@ namespace BridaLin
 
 
 
+        /// <summary>
+        /// 导出考试记录，成绩明细按题型分列
+        /// </summary>
+        private void KaoshiToExcel()
+        {
+            List<Kaoshi> tList = KaoshiManager.GetKaoshiList();
+            if (tList == null || tList.Count == 0) return;
+
+            SaveFileDialog sfd = new SaveFileDialog();
+            sfd.Filter = excelFilter;
+            sfd.FilterIndex = 1;
+            sfd.RestoreDirectory = true;
+            sfd.CheckPathExists = true;
+
+            string fName;
+            if (sfd.ShowDialog() == DialogResult.OK)
+            {
+                fName = sfd.FileName;
+            }
+            else return;
+
+            List<string> strList = new List<string>();
+            StringBuilder result = new StringBuilder();
+            string ColCaption = "记录号,考号,姓名,IP,机器名,连接时间,交卷时间,状态,考题名,成绩," + getScoreClassName() + "成绩明细";
+            result.Append(ColCaption);
+            result.Append("\r\n");
+            strList.Add(ColCaption);
+
+            string Comma = ",";
+            string CommaCN = "|";
+            foreach (Kaoshi ks in tList)
+            {
+                ColCaption = ks.pid + Comma + ks.userNo + Comma + ks.userName.Replace(Comma, CommaCN) + Comma + ks.pcIP + Comma + ks.pcName + Comma
+                + ks.starttime + Comma + ks.overtime + Comma + ks.state + Comma + ks.ques.Replace(Comma, CommaCN) + Comma + ks.score + Comma
+                + getScoreExcelString(ks.scorelist) + getScoreExcelString(ks.scorelist, 1).Replace(Comma, CommaCN);
+                result.Append(ColCaption);
+                result.Append("\r\n");
+                strList.Add(ColCaption);
+            }
+            if (fName.IndexOf(".xls") >= fName.Length - 5 && fName.IndexOf(".xls") > 0)
+            {
+                ExcelUtility xls = new ExcelUtility();
+                xls.StringListToExcel(strList, fName);
+            }
+            else
+            {
+                FileSystemOperation.WriteFile(fName, result.ToString(), "GB2312");
+            }
+            string sErrMsg = "已导出考试记录至：" + fName + "！";
+            string sErrTitle = "导出考试记录";
+            MessageBox.Show(sErrMsg, sErrTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        }
+
         void selectKm()
         {
             string filename = System.Windows.Forms.Application.StartupPath + "\\CydaDex.exe";

@@ -19,6 +19,107 @@ namespace BridaLin
 {
     public partial class FrmTeacher : Form
     {
+        private List<prePaper> prePaperList = new List<prePaper>();
+        private bool isEditExam = false;
+        private int askQuesAgin = 1;
+        private bool dataLoaded = false;
+        private string excelFilter = "Excel文件(*.xls)|*.xls|Excel文件(*.xlsx)|*.xlsx|CSV文件(*.csv)|*.csv";
+        private int exitForce = 0;
+        private int isRegging = 0;
+        private IntPtr frmHwnd = IntPtr.Zero;
+        private int lastPcCount = 0;
+        private int maxCount = 0;
+        private int maxtimes = 0;
+
+        [DllImport("user32.dll", EntryPoint = "FindWindow")]
+        private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+        [DllImport("user32.dll", EntryPoint = "ShowWindow")]
+        private static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
+        public FrmTeacher()
+        {
+            InitializeComponent();
+            // 组卷页未显示时先建好表格句柄，否则首次显示时表格按数据源重建列，SetExamList 隐藏的列又会显示出来
+            IntPtr gridHandle = dGridPaperList.Handle;
+            gridHandle = dGridPaperCur.Handle;
+            CommonData.isSerTeacher = true;
+            CommonData.dataPath = Application.StartupPath + "\\zxrddata\\";
+            // kmdm.txt 中方括号里的是科目代码
+            string kmStr = FileSystemOperation.ReadSingleFile(new ConfigFile().getKmFile(), "GB2312");
+            CommonData.kmdm = StringOper.GetMidStr(kmStr, "[", "]");
+            CommonData.conStringJiaoData = new InitializationManager().GetConnStr("TEACHER");
+            new SysSubjectManager().getFengMian();
+            CommonData.curPC = new SysCurPCManager().GetPCInfo();
+            showKhhSqm();
+            showRegResult();
+            maxCount = getMaxPcCount();
+            StuPcReg();
+        }
+
+        /// <summary>
+        /// 窗口显示后只运行一次：启动数据库并加载数据
+        /// </summary>
+        private void timerStart_Tick(object sender, EventArgs e)
+        {
+            timerStart.Enabled = false;
+            SetFirstInitDataBase(0);
+            FirstLoadData();
+        }
+
+        private void timerKsBrush_Tick(object sender, EventArgs e)
+        {
+            btnKaoRefresh_Click(sender, e);
+        }
+
+        private void FirstLoadData()
+        {
+            CommonData.AllQClassList = new QuesClassManager().GetQClassList();
+            CommonData.AllUnitList = new UnitInfoManager().GetUnitList();
+            CommonData.AllExamList = new ExaminationService().GetExamListFromXml();
+            SetUnitList();
+            SetExamList();
+            loadAppPath();
+            dGridPCList.DataSource = SysCurPCManager.GetSysPCList();
+            dGridKaoshi.DataSource = KaoshiManager.GetKaoshiList();
+            // 显示已保存的设置，参数名与各复选框的处理函数写入的一致
+            checkMax.Checked = SysParaManager.GetSysValue("exammaxfrm") == "1";
+            checkBakAns.Checked = SysParaManager.GetSysValue("bakans") == "1";
+            chckContainNo.Checked = SysParaManager.GetSysValue("qnopath") == "1";
+            chckRndPath.Checked = SysParaManager.GetSysValue("rndpath") == "1";
+            checkUserPath.Checked = SysParaManager.GetSysValue("jPath") == "1";
+            CommonData.userSetPath = SysParaManager.GetSysValue("userSetPath").Replace("/", "\\");
+            if (CommonData.userSetPath.Trim() == "") CommonData.userSetPath = CommonData.userDefaultPath;
+            txtSetNewUserPath.Text = CommonData.userSetPath;
+            chckAutoUp.Checked = FileSystemOperation.ReadSingleFile(new StartData().getAutoUp(), "GB2312") == "1";
+            dataLoaded = new SysParaManager().GetConSuccess(CommonData.conStringJiaoData).IndexOf("success") >= 0;
+        }
+
+        private void SetFirstInitDataBase(int force)
+        {
+            new StartData().startSelfData();
+            // force = 1 去掉标记，让本进程再导入一次
+            if (force == 1) CommonData.tmpString = CommonData.tmpString.Replace("updatafromxml", "");
+            upDataFromXml();
+        }
+
+        private int startWebSer()
+        {
+            string appName = Application.StartupPath + "\\ASPTool.exe";
+            if (File.Exists(appName) && !FileSystemOperation.FindRunApp("ASPTool")) Process.Start(appName);
+            return FileSystemOperation.FindRunApp("ASPTool") ? 1 : 0;
+        }
+
+        private void startBroad()
+        {
+            string appName = Application.StartupPath + "\\GallaroBroad.exe";
+            if (File.Exists(appName) && !FileSystemOperation.FindRunApp("GallaroBroad")) Process.Start(appName);
+        }
+
+        private int getMaxPcCount()
+        {
+            return StringOper.ObjectToInt(SysParaManager.GetSysValue("maxpc"));
+        }
+
         private void btnPCDelSelect_Click(object sender, EventArgs e)
         {
             string strMsg = "删除后该机器将从教师机断开！\r\n您确实要删除选中的机器吗？";
@@ -56,6 +157,54 @@ namespace BridaLin
                 dGridPCList.DataSource = SysCurPCManager.GetSysPCList();
                 strMsg = "已删除" + result + "条学生机信息！";
                 strTitle = "删除学生机信息";
+                MessageBox.Show(strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
+        }
+
+        private void btnPCReFresh_Click(object sender, EventArgs e)
+        {
+            dGridPCList.DataSource = SysCurPCManager.GetSysPCList();
+        }
+
+        private void btnKaoRefresh_Click(object sender, EventArgs e)
+        {
+            dGridKaoshi.DataSource = KaoshiManager.GetKaoshiList();
+        }
+
+        private void btnKaoDelSelect_Click(object sender, EventArgs e)
+        {
+            string strMsg = "您确实要删除选中的考试记录吗？";
+            string strTitle = "删除选中考试记录";
+            DialogResult dr = MessageBox.Show(strMsg, strTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            if (dr == DialogResult.Yes)
+            {
+                StringBuilder ksList = new StringBuilder();
+                for (int i = 0; i < dGridKaoshi.RowCount; i++)
+                {
+                    if (dGridKaoshi.Rows[i].Selected)
+                    {
+                        ksList.Append(this.dGridKaoshi.Rows[i].Cells["memo"].Value + ",");
+                    }
+                }
+                int result = new KaoshiManager().DelKaoshiByNoList(StringOper.StrListToZxJson(ksList.ToString()));
+                dGridKaoshi.DataSource = KaoshiManager.GetKaoshiList();
+                strMsg = "已删除" + result + "条考试记录！";
+                strTitle = "删除考试记录";
+                MessageBox.Show(strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
+        }
+
+        private void btnKaoDelAll_Click(object sender, EventArgs e)
+        {
+            string strMsg = "您确实要删除全部考试记录吗？";
+            string strTitle = "删除全部考试记录";
+            DialogResult dr = MessageBox.Show(strMsg, strTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+            if (dr == DialogResult.Yes)
+            {
+                int result = new KaoshiManager().DelKaoshiALL();
+                dGridKaoshi.DataSource = KaoshiManager.GetKaoshiList();
+                strMsg = "已删除" + result + "条考试记录！";
+                strTitle = "删除考试记录";
                 MessageBox.Show(strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
