@@ -10,7 +10,6 @@ using System.Threading;
 using System.Windows.Forms;
 using CydaDex;
 using Models;
-using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace Tests
@@ -158,7 +157,7 @@ namespace Tests
             File.WriteAllText(dir + "proCity_110000.ini", SiteRows("信息技术~C~09ts~http://127.0.0.1/a.exe"), gbk);
             File.WriteAllText(dir + "connect.ini", "127.0.0.1");
             byte[] content = Encoding.ASCII.GetBytes("<Exams></Exams>");
-            Db("CREATE TABLE datafile_09ts LIKE datafile_0; INSERT INTO datafile_09ts(fileName, fileBin, md5) VALUES('289036', @bin, '')", content);
+            TestSetup.Db("CREATE TABLE datafile_09ts LIKE datafile_0; INSERT INTO datafile_09ts(fileName, fileBin, md5) VALUES('289036', @bin, '')", content);
             try
             {
                 List<string> boxes = TestSetup.WatchMessageBoxes(DialogResult.Yes);
@@ -176,7 +175,7 @@ namespace Tests
             }
             finally
             {
-                Db("DROP TABLE datafile_09ts", null);
+                TestSetup.Db("DROP TABLE datafile_09ts");
             }
         }
 
@@ -191,17 +190,6 @@ namespace Tests
                 Assert.False(frm.IsDisposed);
                 Assert.False(File.Exists(dir + "kmdm.txt"));
                 Assert.True(frm.Controls.Find("splitArea", true)[0].Enabled);
-            }
-        }
-
-        private static void Db(string sql, byte[] bin)
-        {
-            using (MySqlConnection conn = new MySqlConnection("server=127.0.0.1;port=5166;Database=zxrdtser;User Id=zxrdt;password=zxrdt5166;"))
-            {
-                conn.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, conn);
-                cmd.Parameters.AddWithValue("@bin", bin);
-                cmd.ExecuteNonQuery();
             }
         }
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using DalneTo;
-using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace Tests
@@ -38,7 +37,7 @@ namespace Tests
         public void Data2SysFile_writes_system_file_and_copy_beside_exe()
         {
             byte[] bin = Encoding.UTF8.GetBytes("dalneto 系统文件");
-            Db("INSERT INTO datafile_system(fileName,fileBin,md5) VALUES('dalnetotest.txt',@bin,'x')", bin);
+            TestSetup.Db("INSERT INTO datafile_system(fileName,fileBin,md5) VALUES('dalnetotest.txt',@bin,'x')", bin);
             try
             {
                 new GallaroSNormal().Data2SysFile("127.0.0.1", "5166");
@@ -47,7 +46,7 @@ namespace Tests
             }
             finally
             {
-                Db("DELETE FROM datafile_system WHERE fileName='dalnetotest.txt'", null);
+                TestSetup.Db("DELETE FROM datafile_system WHERE fileName='dalnetotest.txt'");
             }
         }
 
@@ -74,17 +73,6 @@ namespace Tests
                 ((Button)frm.Controls.Find("btnIPOK", true)[0]).PerformClick();
                 Assert.Equal("localhost", File.ReadAllText(dir + "connect.ini"));
                 Assert.True(frm.Controls.Find("panIP", true)[0].Visible);
-            }
-        }
-
-        private static void Db(string sql, byte[] bin)
-        {
-            using (MySqlConnection conn = new MySqlConnection("server=127.0.0.1;port=5166;Database=zxrdtser;User Id=zxrdt;password=zxrdt5166;"))
-            {
-                conn.Open();
-                MySqlCommand cmd = new MySqlCommand(sql, conn);
-                cmd.Parameters.AddWithValue("@bin", bin);
-                cmd.ExecuteNonQuery();
             }
         }
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using MySql.Data.MySqlClient;
 using Xunit;
 
 // 窗体和 CommonData 是静态共享的，测试一个一个跑
@@ -47,6 +48,20 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), "zxrdtest_" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(dir);
             return dir + "/";
+        }
+
+        /// <summary>
+        /// 在测试数据库（127.0.0.1:5166，database/startdb.sh 启动）上执行一条 SQL，@bin 是二进制参数
+        /// </summary>
+        public static void Db(string sql, byte[] bin = null)
+        {
+            using (MySqlConnection conn = new MySqlConnection("server=127.0.0.1;port=5166;Database=zxrdtser;User Id=zxrdt;password=zxrdt5166;"))
+            {
+                conn.Open();
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                cmd.Parameters.AddWithValue("@bin", bin);
+                cmd.ExecuteNonQuery();
+            }
         }
     }
 }
