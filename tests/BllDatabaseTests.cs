@@ -17,9 +17,7 @@ namespace Tests
     public class BllDatabaseTests : IDisposable
     {
         private readonly string conn;
-        // 程序旁（StartupPath）和当前目录（MySql_Helper 的 sqllog.rar）
-        private static readonly string[] appDirs = { Application.StartupPath, Environment.CurrentDirectory };
-        private readonly string[] startEntries = appDirs.SelectMany(Directory.GetFileSystemEntries).ToArray();
+        private readonly NewFiles newFiles = new NewFiles();
 
         public BllDatabaseTests()
         {
@@ -34,10 +32,7 @@ namespace Tests
         // 测试中写下的日志、参数文件都删掉
         public void Dispose()
         {
-            foreach (string p in appDirs.Distinct().SelectMany(Directory.GetFileSystemEntries).Except(startEntries))
-            {
-                if (Directory.Exists(p)) Directory.Delete(p, true); else File.Delete(p);
-            }
+            newFiles.Delete();
         }
 
         [Fact]

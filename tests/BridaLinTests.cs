@@ -24,8 +24,7 @@ namespace Tests
         // 关框定时器答“是”：确认框照做，提示框照样关掉
         private readonly List<string> boxes;
         private static readonly string dir = Application.StartupPath + "/";
-        private static readonly string[] appDirs = { Application.StartupPath, Environment.CurrentDirectory };
-        private readonly string[] startEntries = appDirs.SelectMany(Directory.GetFileSystemEntries).ToArray();
+        private readonly NewFiles newFiles = new NewFiles();
         private readonly string tag = "bl" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly string conn = new InitializationManager().GetConnStr("TEACHER");
         private readonly Dictionary<string, string> startParas;
@@ -61,10 +60,7 @@ namespace Tests
             Sql("DELETE FROM kaoshi WHERE memo LIKE @n", tag + "%");
             Sql("DELETE FROM syspc WHERE pcNo LIKE @n", tag + "%");
             Sql("DELETE FROM examination WHERE eName LIKE @n", tag + "%");
-            foreach (string p in appDirs.SelectMany(Directory.GetFileSystemEntries).Except(startEntries))
-            {
-                if (Directory.Exists(p)) Directory.Delete(p, true); else File.Delete(p);
-            }
+            newFiles.Delete();
         }
 
         private static string Xml(string root, string body)

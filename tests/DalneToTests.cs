@@ -15,15 +15,11 @@ namespace Tests
     public class DalneToTests : IDisposable
     {
         private static readonly string dir = Application.StartupPath + "/";
-        private static readonly string[] appDirs = { Application.StartupPath, Environment.CurrentDirectory };
-        private readonly string[] startEntries = appDirs.SelectMany(Directory.GetFileSystemEntries).ToArray();
+        private readonly NewFiles newFiles = new NewFiles();
 
         public void Dispose()
         {
-            foreach (string p in appDirs.Distinct().SelectMany(Directory.GetFileSystemEntries).Except(startEntries))
-            {
-                if (Directory.Exists(p)) Directory.Delete(p, true); else File.Delete(p);
-            }
+            newFiles.Delete();
         }
 
         [Fact]

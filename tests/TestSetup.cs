@@ -64,4 +64,22 @@ namespace Tests
             }
         }
     }
+
+    /// <summary>
+    /// 记下程序旁（StartupPath）和当前目录（MySql_Helper 的 sqllog.rar）里已有的东西，
+    /// Delete 删掉之后新写的文件和文件夹
+    /// </summary>
+    public class NewFiles
+    {
+        private static readonly string[] appDirs = { Application.StartupPath, Environment.CurrentDirectory };
+        private readonly string[] startEntries = appDirs.Distinct().SelectMany(Directory.GetFileSystemEntries).ToArray();
+
+        public void Delete()
+        {
+            foreach (string p in appDirs.Distinct().SelectMany(Directory.GetFileSystemEntries).Except(startEntries))
+            {
+                if (Directory.Exists(p)) Directory.Delete(p, true); else File.Delete(p);
+            }
+        }
+    }
 }
