@@ -208,9 +208,9 @@ namespace Models
 
     public class DownSoft
     {
-        public const int pk = 1;
-        public const int video = 2;
-        public const int wrongBook = 3;
+        public const int pk = 0;
+        public const int video = 1;
+        public const int wrongBook = 2;
     }
 
     /// <summary>

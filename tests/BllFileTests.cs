@@ -45,7 +45,7 @@ namespace Tests
                 "qClass=E02;qCName=Excel;qAnsExe=1;qExeShortName=excel.exe;qRegKeyPath=HKEY_CURRENT_USER\\Software\\zxrdtest,Path+Office16;qNumCode=42");
             WriteXml(kmDir + "289037.rar", "Examination",
                 "eNo=1;eName=第一套;eQNoList=1,2,8,0;eClassList=A01,W01;eValueList=5;eTime=3600;eTypeList=A01,W01,A01;eTypeNum=1,1,2",
-                "eNo=2;eName=第二套;eQNoList=1,5;eClassList=W02,X99;eValueList=1,2;eTypeList=W02;eTypeNum=2");
+                "eNo=2;eName=第二套;eQNoList=1,5,1;eClassList=W02,X99,W02;eValueList=1,2,3;eTypeList=W02,X99;eTypeNum=1,2");
             WriteXml(kmDir + "289036.rar", "UnitInfo",
                 "uNo=0;uClass=A01;uName=单元;uQuesCount=2;uListStyle=B;uQNoList=1-2,2-3,;uDnameList=第一组,");
             WriteXml(kmDir + "289023.rar", "SysPara",
@@ -105,7 +105,7 @@ namespace Tests
             Assert.Equal(4, CommonData.quesCount);
             // 题型表 "A01,W01" 用第一项补齐，分值 "5" 同样补齐；按 eTypeNum "1,1,2" 分节
             Assert.Equal(new[] { "A01", "W01", "A01", "A" }, p.Select(q => q.qClass));
-            Assert.Equal(new[] { 5f, 5f, 5f, 1f }, p.Select(q => q.qScore));
+            Assert.Equal(new[] { 5f, 5f, 5f, 5f }, p.Select(q => q.qScore));
             Assert.Equal(new[] { 0, 1, 2 }, p.Take(3).Select(q => q.atBigNo));
             Assert.Equal(new[] { 1, 1, 1 }, p.Take(3).Select(q => q.qHerNo));
             Assert.Equal(new[] { "单选题", "Word", "单选题" }, p.Take(3).Select(q => q.qBigClassName));
@@ -126,6 +126,26 @@ namespace Tests
             Assert.Equal("C:\\ks\\P01\\", p[0].oFilePath);
             Assert.Equal("A", p[1].qClass);
             Assert.Contains("占位符", p[1].qTitle);
+            // 中间的占位题保留它在卷中的位置、节和分值
+            Assert.Equal(new[] { 0, 1, 2 }, p.Select(q => q.cNo));
+            Assert.Equal(new[] { 0, 1, 1 }, p.Select(q => q.atBigNo));
+            Assert.Equal(new[] { 1, 1, 2 }, p.Select(q => q.qHerNo));
+            Assert.Equal(new[] { 1f, 2f, 3f }, p.Select(q => q.qScore));
+        }
+
+        [Fact]
+        public void DownloadPageOfSubjectUnderSiteFromItzfile()
+        {
+            BesideExe("itzfile.ico", "http://127.0.0.1:8765/");
+            new InitializationManager().GetConnStr("TEACHER");
+            try
+            {
+                Assert.Equal("http://127.0.0.1:8765/resource/else/08hb", new WebDown().getDownSoftUrl());
+            }
+            finally
+            {
+                CommonData.fileWebUrl = CommonData.itexamUrl = "http://localhost/";
+            }
         }
 
         [Fact]

@@ -73,8 +73,8 @@ namespace BLL.TDAL
                 tmpPaper.uSign = SignQuesService.IsSignByClassNo(((Question) tmpPaper).qClass,
                     ((Question) tmpPaper).qNo.ToString());
 
-                // getPaperComplete may hand back a fresh placeholder, in which case cNo, atBigNo,
-                // qHerNo, score and sign set above are not kept.
+                // getPaperComplete may hand back a placeholder; it keeps cNo, atBigNo, qHerNo, score
+                // and sign set above.
                 tmpPaper = getPaperComplete(tmpPaper);
                 myPlist.Add(tmpPaper);
                 // Moves to the next section after as many questions as eTypeNum allows for this
@@ -116,18 +116,24 @@ namespace BLL.TDAL
         }
         /// <summary>
         /// A placeholder question used when the number is 0 or the operation question or its class
-        /// cannot be found; it carries class "A", so it is handled as a choice question.
+        /// cannot be found; it carries class "A", so it is handled as a choice question. It takes
+        /// its place and score in the paper from iPaper.
         /// </summary>
-        private CurPaper getDefaultCurPaper()
+        private CurPaper getDefaultCurPaper(CurPaper iPaper)
         {
             CurPaper tmpPaper = new CurPaper
             {
+                cNo = iPaper.cNo,
+                atBigNo = iPaper.atBigNo,
+                qBigClassName = iPaper.qBigClassName,
+                qHerNo = iPaper.qHerNo,
+                uSign = iPaper.uSign,
                 choiceA = "没有这个题目",
                 choiceB = "没有这个题目",
                 choiceC = "没有这个题目",
                 choiceD = "没有这个题目",
                 qTitle = "空白题目,请继续做下一题。这个题号是个占位符",
-                qScore = 1,
+                qScore = iPaper.qScore,
                 qCaption = "没有这个题目，请做下一题",
                 qId = "0001",
                 qStAnswer = "没有这个题目",
@@ -150,7 +156,7 @@ namespace BLL.TDAL
         {
             if (((Question)iPaper).qNo == 0)
             {
-                return getDefaultCurPaper();
+                return getDefaultCurPaper(iPaper);
             }
             if (QuesClassService.IsChoiceQues(((Question) iPaper).qClass))
             {
@@ -174,9 +180,9 @@ namespace BLL.TDAL
             {
                 QOperation tmpOpr = QuestionService.GetOprationInfoNoFile(((Question) iPaper).qClass,
                     ((Question) iPaper).qNo);
-                if (tmpOpr == null) return getDefaultCurPaper() ;
+                if (tmpOpr == null) return getDefaultCurPaper(iPaper);
                 QuesClass tmpClass = QuesClassService.GetQuesClassInfoByClass(((Question) iPaper).qClass);
-                if (tmpClass == null) return getDefaultCurPaper();
+                if (tmpClass == null) return getDefaultCurPaper(iPaper);
                 string qTitle;
                 string oName;
                 ((Question) iPaper).qCaption = ((Question)tmpOpr).qCaption;
