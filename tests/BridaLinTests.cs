@@ -37,7 +37,8 @@ namespace Tests
             Directory.CreateDirectory(dir + "zxrddata/zxrditdata/A01");
             File.WriteAllText(dir + "kmdm.txt", "测试科目[tzxk]", Encoding.GetEncoding("GB2312"));
             File.WriteAllText(area + "289023.rar", Xml("SysParas", "<SysPara><paraName>maxpc</paraName><paraValue>30</paraValue></SysPara>"
-                + "<SysPara><paraName>dClassList</paraName><paraValue>A01,B01</paraValue></SysPara>"));
+                + "<SysPara><paraName>dClassList</paraName><paraValue>A01,B01</paraValue></SysPara>"
+                + "<SysPara><paraName>dTypeNum</paraName><paraValue>3,1</paraValue></SysPara><SysPara><paraName>dValueList</paraName><paraValue>2,4</paraValue></SysPara>"));
             File.WriteAllText(area + "289035.rar", Xml("QuesClasss", QClass("A01", "单选题", "NULL", "01") + QClass("B01", "判断题", "NULL", "02")
                 + QClass("D01", "文字录入", "notepad.exe", "03")));
             File.WriteAllText(dir + "zxrddata/zxrditdata/A01/289101.rar", Xml("QChoices", "<QChoice><qNo>1</qNo><qDescription>第一题</qDescription></QChoice>"));
@@ -165,19 +166,37 @@ namespace Tests
             Assert.Contains(new ExaminationManager().GetJCurExamList(), x => x.eNo == eNo && x.eName == tag + "卷二");
         }
 
+        // 打开自定义试题结构，窗口出来后用它的字段做 act
+        private void OnSubSet(Action<Func<string, object>> act)
+        {
+            Timer edit = new Timer { Interval = 200 };
+            edit.Tick += (s, e) =>
+            {
+                FrmSubSet sub = Application.OpenForms.OfType<FrmSubSet>().FirstOrDefault();
+                if (sub == null) return;
+                edit.Stop();
+                act(n => typeof(FrmSubSet).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sub));
+            };
+            edit.Start();
+            Click("btnSetSub");
+        }
+
         [Fact]
-        public void DeletingSelectedRecordsRemovesOnlyThose()
+        public void LiveRefreshKeepsChosenRecordsAndDeletingRemovesOnlyThose()
         {
             SeedKaoshi(tag + "a");
             SeedKaoshi(tag + "b");
+            SeedKaoshi(tag + "c");
             Open();
             DataGridView grid = Get<DataGridView>("dGridKaoshi");
             grid.ClearSelection();
-            grid.Rows[Column("dGridKaoshi", "memo").IndexOf(tag + "a")].Selected = true;
+            grid.Rows[Column("dGridKaoshi", "memo").IndexOf(tag + "b")].Selected = true;
+            Raise(Get<Timer>("timerKsBrush"), "OnTick", EventArgs.Empty);
             Click("btnKaoDelSelect");
             List<string> memos = KaoshiManager.GetKaoshiList().Select(k => k.memo).ToList();
-            Assert.DoesNotContain(tag + "a", memos);
-            Assert.Contains(tag + "b", memos);
+            Assert.DoesNotContain(tag + "b", memos);
+            Assert.Contains(tag + "a", memos);
+            Assert.Contains(tag + "c", memos);
             Assert.Contains("删除考试记录|已删除1条考试记录！", boxes);
         }
 
@@ -214,20 +233,13 @@ namespace Tests
             };
             foreach (KeyValuePair<string, string> p in saved) new SysParaManager().SetJiaoSysValue(p.Key, p.Value);
             List<decimal> shown = null;
-            Timer edit = new Timer { Interval = 200 };
-            edit.Tick += (s, e) =>
+            OnSubSet(field =>
             {
-                FrmSubSet sub = Application.OpenForms.OfType<FrmSubSet>().FirstOrDefault();
-                if (sub == null) return;
-                edit.Stop();
-                Func<string, object> field = n => typeof(FrmSubSet).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sub);
                 List<NumericUpDown> nums = ((SplitContainer)field("splitConSelf")).Panel1.Controls.OfType<NumericUpDown>().ToList();
                 shown = nums.Select(n => n.Value).ToList();
                 nums[0].Value = 4;
                 Raise(field("btnSetfSave"), "OnClick", EventArgs.Empty);
-            };
-            edit.Start();
-            Click("btnSetSub");
+            });
             Assert.Equal(new decimal[] { 2, 1 }, shown);
             saved["uTypeNum"] = "4,1,";
             saved["uValueList"] = "2,5,";
@@ -236,6 +248,22 @@ namespace Tests
                 Assert.Equal(p.Value, SysParaManager.GetSysValue(p.Key));
                 Assert.Equal(p.Value, SysParaManager.GetJiaoSysValue(p.Key));
             }
+        }
+
+        [Fact]
+        public void SubSetDefaultsAppliedToStudentsSavesTheShownRows()
+        {
+            Open();
+            OnSubSet(field =>
+            {
+                Raise(field("btnSelfDefault"), "OnClick", EventArgs.Empty);
+                ((CheckBox)field("checkUserSub")).Checked = true;
+                ((SplitContainer)field("splitConSelf")).Panel1.Controls.OfType<NumericUpDown>().First().Value = 5;
+                Raise(field("btnSetfSave"), "OnClick", EventArgs.Empty);
+            });
+            Assert.Equal("A01,B01", SysParaManager.GetJiaoSysValue("uClassList"));
+            Assert.Equal("5,1,", SysParaManager.GetJiaoSysValue("uTypeNum"));
+            Assert.Equal("2,4,", SysParaManager.GetSysValue("uValueList"));
         }
 
         [Fact]

@@ -9,6 +9,9 @@ namespace BridaLin
 {
     public partial class FrmSubSet : Form
     {
+        // 屏幕上各行的题型表，SetExamStructure 载入的那一个
+        private string shownClassList = "";
+
         public FrmSubSet()
         {
             InitializeComponent();
@@ -48,6 +51,7 @@ namespace BridaLin
                 valueList = Common.StringOper.StrToList(SysParaManager.GetSysValue("uValueList"), 0, ',');
                 txtSelfTime.Text = SysParaManager.GetSysValue("uTime");
             }
+            shownClassList = string.Join(",", classList);
 
             // The mock-exam flag is always read from the saved "u" value, even when defaults are
             // loaded.
@@ -182,9 +186,9 @@ namespace BridaLin
             string checkSef = "";
             if (checkUserSub.Checked)
             {
-                classList = SysParaManager.GetSysValue("uClassList");
-                // The row count comes from the saved uClassList, not from the rows on screen. Each
-                // row's values are found by matching the control's Tag to the row index.
+                classList = shownClassList;
+                // One entry per row on screen. Each row's values are found by matching the
+                // control's Tag to the row index.
                 int count = Common.StringOper.StrToList(classList, 0, ',').Count;
                 for (int i = 0; i < count; i++)
                 {

@@ -68,7 +68,10 @@ namespace BridaLin
 
         private void timerKsBrush_Tick(object sender, EventArgs e)
         {
+            // 定时刷新后按 memo 重新选中用户选中的记录，删除选中才删得对
+            List<object> chosen = dGridKaoshi.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Cells["memo"].Value).ToList();
             btnKaoRefresh_Click(sender, e);
+            foreach (DataGridViewRow row in dGridKaoshi.Rows) row.Selected = chosen.Contains(row.Cells["memo"].Value);
         }
 
         private void FirstLoadData()
