@@ -376,6 +376,9 @@ namespace BridaLin
                         {
                             prePaperList[i].tNo = i;
                         }
+                        // A new list object, so the grid's rebinding does not keep the old
+                        // position, which is past the end once the last question is removed.
+                        prePaperList = new List<prePaper>(prePaperList);
                         prePaperList.RemoveAt(tNo);
                         // Rebinding through null makes the grid pick up the changed list length.
                         // The column layout is then reapplied because rebinding recreates the
