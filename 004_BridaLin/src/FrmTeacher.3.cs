@@ -433,17 +433,17 @@ namespace BridaLin
             if (pictureBox2.Visible)
             {
 #if Jyb
-                picHelp.Image = new Bitmap(System.Windows.Forms.Application.StartupPath + "\\jhelp2.png");
+                picHelp.Image = new Bitmap(Path.Combine(System.Windows.Forms.Application.StartupPath, "jhelp2.png"));
 #else
-                picHelp.Image = new Bitmap(System.Windows.Forms.Application.StartupPath + "\\jhelp.png");
+                picHelp.Image = new Bitmap(Path.Combine(System.Windows.Forms.Application.StartupPath, "jhelp.png"));
 #endif
             }
             else
             {
 #if Jyb
-                picHelp.Image = new Bitmap(System.Windows.Forms.Application.StartupPath + "\\jhelp.png");
+                picHelp.Image = new Bitmap(Path.Combine(System.Windows.Forms.Application.StartupPath, "jhelp.png"));
 #else
-                picHelp.Image = new Bitmap(System.Windows.Forms.Application.StartupPath + "\\jhelp2.png");
+                picHelp.Image = new Bitmap(Path.Combine(System.Windows.Forms.Application.StartupPath, "jhelp2.png"));
 #endif
             }
         }
