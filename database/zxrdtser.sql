@@ -98,7 +98,7 @@ CREATE TABLE IF NOT EXISTS examination (
   KEY (eNo)
 );
 
--- 文件表：sysfile（sysdll 等），datafile_<类别>；datafile_0 是模板，
+-- 文件表：sysfile（system、sysdll），datafile_<类别>；datafile_0 是模板，
 -- 教师机复制它的 .frm/.MYD/.MYI 文件得到新类别的表，所以用 MyISAM
 CREATE TABLE IF NOT EXISTS datafile_0 (
   fileName VARCHAR(100) NOT NULL PRIMARY KEY,
@@ -107,8 +107,6 @@ CREATE TABLE IF NOT EXISTS datafile_0 (
   fileBk   VARCHAR(10) DEFAULT ''
 ) ENGINE=MyISAM;
 CREATE TABLE IF NOT EXISTS sysfile LIKE datafile_0;
-CREATE TABLE IF NOT EXISTS datafile_system LIKE datafile_0;
-CREATE TABLE IF NOT EXISTS datafile_sysdll LIKE datafile_0;
 
 -- 存储过程
 DROP PROCEDURE IF EXISTS getConStat;
@@ -186,10 +184,10 @@ BEGIN
   SELECT * FROM examination WHERE eFixed = 2 ORDER BY eInitTime DESC;
 END//
 
--- area_class 对应的表，与 DataFileService.upDataFile 相同：第一个字符之后是 "sys" 的用 sysfile，否则 datafile_<类别>
+-- area_class 对应的表，与 DataFileService.upDataFile 相同：含 "sys" 的用 sysfile，否则 datafile_<类别>
 CREATE PROCEDURE getFileMd5(IN file_Name VARCHAR(100), IN area_class VARCHAR(50))
 BEGIN
-  SET @fsql = CONCAT('SELECT md5 FROM `', IF(LOCATE('sys', area_class) > 1, 'sysfile', CONCAT('datafile_', area_class)), '` WHERE fileName = ?');
+  SET @fsql = CONCAT('SELECT md5 FROM `', IF(LOCATE('sys', area_class) > 0, 'sysfile', CONCAT('datafile_', area_class)), '` WHERE fileName = ?');
   PREPARE fstmt FROM @fsql;
   EXECUTE fstmt USING file_Name;
   DEALLOCATE PREPARE fstmt;
@@ -197,7 +195,7 @@ END//
 
 CREATE PROCEDURE getFileListMd5(IN area_class VARCHAR(50))
 BEGIN
-  SET @fsql = CONCAT('SELECT fileName, md5, fileBk FROM `', IF(LOCATE('sys', area_class) > 1, 'sysfile', CONCAT('datafile_', area_class)), '`');
+  SET @fsql = CONCAT('SELECT fileName, md5, fileBk FROM `', IF(LOCATE('sys', area_class) > 0, 'sysfile', CONCAT('datafile_', area_class)), '`');
   PREPARE fstmt FROM @fsql;
   EXECUTE fstmt;
   DEALLOCATE PREPARE fstmt;
@@ -205,7 +203,7 @@ END//
 
 CREATE PROCEDURE getFileContent(IN file_Name VARCHAR(100), IN area_class VARCHAR(50))
 BEGIN
-  SET @fsql = CONCAT('SELECT fileBin FROM `', IF(LOCATE('sys', area_class) > 1, 'sysfile', CONCAT('datafile_', area_class)), '` WHERE fileName = ?');
+  SET @fsql = CONCAT('SELECT fileBin FROM `', IF(LOCATE('sys', area_class) > 0, 'sysfile', CONCAT('datafile_', area_class)), '` WHERE fileName = ?');
   PREPARE fstmt FROM @fsql;
   EXECUTE fstmt USING file_Name;
   DEALLOCATE PREPARE fstmt;

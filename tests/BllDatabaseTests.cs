@@ -70,8 +70,12 @@ namespace Tests
         {
             KaoshiManager km = new KaoshiManager();
             km.DelKaoshiALL();
-            KaoshiManager.SaveKaoshi(Ks("dbtest-m1", "dbtest-u1", "连接", "0"));
-            KaoshiManager.SaveKaoshi(Ks("dbtest-m1", "dbtest-u1", "交卷", "90")); // 同一 memo：更新
+            Assert.Equal(1, KaoshiManager.SaveKaoshi(Ks("dbtest-m1", "dbtest-u1", "连接", "0")));
+            Assert.Equal(1, KaoshiManager.SaveKaoshi(Ks("dbtest-m1", "dbtest-u1", "交卷", "90"))); // 同一 memo：更新
+            // 连不上数据库时不报告已保存
+            CommonData.conStringJiaoData = conn.Replace(";port=" + new StartData().getSerDataPortString() + ";", ";port=1;");
+            Assert.Equal(0, KaoshiManager.SaveKaoshi(Ks("dbtest-m9", "dbtest-u9", "交卷", "90")));
+            CommonData.conStringJiaoData = conn;
             Kaoshi k = Assert.Single(KaoshiManager.GetKaoshiList());
             Assert.Equal("交卷|90|dbtest-u1", k.state + "|" + k.score + "|" + k.userNo);
             Assert.NotEqual("", k.overtime);
@@ -257,10 +261,17 @@ namespace Tests
                 File.WriteAllText(file1, "changed locally");
                 Assert.Equal(1, DataFileService.initFileFromDataOrWeb("tqz001", "tqz"));
                 Assert.Equal(content, File.ReadAllBytes(file1));
+
+                // sysdll 的文件上传到共用的 sysfile 表
+                File.WriteAllBytes(ConfigFile.getFullFilePathByClassCode("dbtest.dll", "sysdll"), content);
+                File.WriteAllText(ConfigFile.getMd5ListFile("sysdll"), "<Files><File><fCode>dbtest.dll</fCode><fMd5>" + md5 + "</fMd5></File></Files>");
+                Assert.Equal(2, new DataFileService().initDataFromXml("sysdll"));
+                Assert.Equal(md5, MySql_Helper.GetSingleResult(conn, "SELECT md5 FROM sysfile WHERE fileName='dbtest.dll'"));
             }
             finally
             {
                 MySql_Helper.Update(conn, "DROP TABLE datafile_tqz");
+                MySql_Helper.Update(conn, "DELETE FROM sysfile WHERE fileName='dbtest.dll'");
             }
         }
     }

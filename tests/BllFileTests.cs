@@ -134,6 +134,30 @@ namespace Tests
         }
 
         [Fact]
+        public void PaperFromListsOfUnequalLengthAndShortProgramName()
+        {
+            WriteXml(dir + "zxrditdata/W01/310301.rar", "QOperation", "qTitle=运行程序。;oMainFileName=EX@ab");
+            // 题型表比题号表长，各节题数表比节表短
+            List<CurPaper> p = new CurPaperService().GetCurPaperNoDataList(new Examination
+                { eQNoList = "1,3", eClassList = "A01,W01,W01", eValueList = "2,10", eTypeList = "A01,W01", eTypeNum = "1" });
+            Assert.Equal(new[] { "A01", "W01" }, p.Select(q => q.qClass));
+            Assert.Equal(new[] { 0, 1 }, p.Select(q => q.atBigNo));
+            // "EX@" 后不足六个字符时，有几个取几个作程序名
+            Assert.Equal("ab|0", p[1].oExeFile + "|" + p[1].oMainFileName);
+        }
+
+        [Fact]
+        public void StartScriptWritingMuchOutputRunsToItsEnd()
+        {
+            string done = dir + "started";
+            string bat = BesideExe("startsql.bat", "#!/bin/sh\nset -e\nseq 30000\nseq 30000 >&2\ntouch " + done + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + bat).WaitForExit();
+            new StartData().startSelfData();
+            for (int i = 0; i < 100 && !File.Exists(done); i++) System.Threading.Thread.Sleep(100);
+            Assert.True(File.Exists(done));
+        }
+
+        [Fact]
         public void DownloadPageOfSubjectUnderSiteFromItzfile()
         {
             BesideExe("itzfile.ico", "http://127.0.0.1:8765/");
@@ -332,6 +356,25 @@ namespace Tests
                 Assert.Equal(url, CommonData.fileWebUrl);
                 Assert.Equal("第二套", new ExaminationService().GetExamListFromXml()[1].eName);
                 Assert.True(File.Exists(kmDir + "289037.rar"));
+                // 下载中途连接被重置：不留下半个文件，下次还会再下载
+                string unitFile = kmDir + "289036.rar";
+                File.Delete(unitFile);
+                TcpListener broken = new TcpListener(IPAddress.Loopback, 0);
+                broken.Start();
+                Task.Run(() =>
+                {
+                    using (Socket s = broken.AcceptSocket())
+                    {
+                        s.Receive(new byte[4096]);
+                        s.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100000\r\n\r\n0123456789"));
+                        for (int i = 0; i < 100 && !File.Exists(unitFile); i++) System.Threading.Thread.Sleep(20);
+                        s.LingerState = new LingerOption(true, 0);
+                    }
+                });
+                CommonData.fileWebUrl = "http://127.0.0.1:" + ((IPEndPoint)broken.LocalEndpoint).Port + "/";
+                Assert.Equal(0, DataFileService.initFileFromDataOrWeb("289036", "08hb"));
+                Assert.False(File.Exists(unitFile));
+                broken.Stop();
             }
             finally
             {

@@ -33,7 +33,7 @@ namespace Tests
         public void Data2SysFile_writes_system_file_and_copy_beside_exe()
         {
             byte[] bin = Encoding.UTF8.GetBytes("dalneto 系统文件");
-            TestSetup.Db("INSERT INTO datafile_system(fileName,fileBin,md5) VALUES('dalnetotest.txt',@bin,'x')", bin);
+            TestSetup.Db("INSERT INTO sysfile(fileName,fileBin,md5) VALUES('dalnetotest.txt',@bin,'x')", bin);
             try
             {
                 new GallaroSNormal().Data2SysFile("127.0.0.1", "5166");
@@ -42,7 +42,7 @@ namespace Tests
             }
             finally
             {
-                TestSetup.Db("DELETE FROM datafile_system WHERE fileName='dalnetotest.txt'");
+                TestSetup.Db("DELETE FROM sysfile WHERE fileName='dalnetotest.txt'");
             }
         }
 

@@ -95,31 +95,31 @@ namespace BLL
 
 
                 // Fields follow the header order exactly; adding a column means changing both the
-                // header and this loop.
+                // header and this loop. A field with a comma, such as the score details, is quoted.
                 for (int i = 0; i < endID; i++)
                 {
 
                     sb.Append(kaoshiList[i].pid);
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].userNo);
+                    sb.Append(CsvField(kaoshiList[i].userNo));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].userName);
+                    sb.Append(CsvField(kaoshiList[i].userName));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].pcIP);
+                    sb.Append(CsvField(kaoshiList[i].pcIP));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].pcName);
+                    sb.Append(CsvField(kaoshiList[i].pcName));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].starttime);
+                    sb.Append(CsvField(kaoshiList[i].starttime));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].overtime);
+                    sb.Append(CsvField(kaoshiList[i].overtime));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].state);
+                    sb.Append(CsvField(kaoshiList[i].state));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].ques);
+                    sb.Append(CsvField(kaoshiList[i].ques));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].score);
+                    sb.Append(CsvField(kaoshiList[i].score));
                     sb.Append(",");
-                    sb.Append(kaoshiList[i].scorelist);
+                    sb.Append(CsvField(kaoshiList[i].scorelist));
                     sb.Append("\r\n"); 
                 }
 
@@ -136,6 +136,15 @@ namespace BLL
             {
                 Common.FileSystemOperation.WriteLog(BLL.TDAL.ConfigFile.getErrLogFile(), "kaoshibk", exp.Message, Models.CommonData.curPC.pcNumZcm, Models.CommonData.kmdm);
             }
+        }
+
+        /// <summary>
+        /// CSV 的一格：含逗号、引号或换行时加引号，里面的引号写两遍
+        /// </summary>
+        private static string CsvField(string s)
+        {
+            if (s == null || s.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0) return s;
+            return "\"" + s.Replace("\"", "\"\"") + "\"";
         }
 
     }

@@ -174,12 +174,12 @@ namespace BLL
                     }
                     else
                     {
-                        // Entries under HKEY_LOCAL_MACHINE\SOFTWARE are retried under Wow6432Node,
-                        // where 32-bit programs register on 64-bit Windows.
+                        // Entries under HKEY_LOCAL_MACHINE\SOFTWARE, in any letter case, are retried
+                        // under Wow6432Node, where 32-bit programs register on 64-bit Windows.
                         if (tmpRegroot.ToUpper().IndexOf("HKEY_LOCAL_MACHINE\\SOFTWARE\\") >= 0
-                         && tmpRegroot.IndexOf("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\") < 0)
+                         && tmpRegroot.ToUpper().IndexOf("HKEY_LOCAL_MACHINE\\SOFTWARE\\WOW6432NODE\\") < 0)
                         {
-                            tmpRegroot = tmpRegroot.Replace("HKEY_LOCAL_MACHINE\\SOFTWARE\\", "HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\");
+                            tmpRegroot = System.Text.RegularExpressions.Regex.Replace(tmpRegroot, "HKEY_LOCAL_MACHINE\\\\SOFTWARE\\\\", "HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                             tmpRegStr = new Common.OpertionRegedit().GetRegistry(tmpRegroot).ToLower();
                             if (tmpRegStr != "none" && tmpRegStr.Length >= 2)
                             {

@@ -24,6 +24,7 @@ namespace BLL
                     {
                         isQlToOk = true;
                     }
+                    pro.Dispose();
                 }
                 
             }
@@ -41,8 +42,9 @@ namespace BLL
                 if (File.Exists(strTmpBat))
                 {
                     System.Diagnostics.Process batPro = new System.Diagnostics.Process();
-                    batPro.StartInfo.RedirectStandardOutput = true;
-                    batPro.StartInfo.RedirectStandardError = true;
+                    // 输出没有人读，不重定向，否则脚本或数据库写满管道就停住
+                    batPro.StartInfo.RedirectStandardOutput = false;
+                    batPro.StartInfo.RedirectStandardError = false;
                     batPro.StartInfo.UseShellExecute = false;
                     batPro.StartInfo.CreateNoWindow = true;
                     batPro.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -50,6 +52,7 @@ namespace BLL
                     batPro.StartInfo.Arguments = "";
                     // Start returns at once; the database is not waited for.
                     batPro.Start();
+                    batPro.Dispose();
                 }
 
             }

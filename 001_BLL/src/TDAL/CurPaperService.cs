@@ -18,10 +18,11 @@ namespace BLL.TDAL
             List<string> eClasslist = new List<string>(parExamination.eClassList.Split(','));
             List<string> eValuelist = new List<string>(parExamination.eValueList.Split(','));
             List<string> eTypelist = new List<string>(parExamination.eTypeList.Split(','));
-            List<string> etypenum = new List<string>(parExamination.eTypeNum.Split(','));
+            // A section without a count gets "", so it holds one question like a zero count.
+            List<string> etypenum = StringOper.StrToList(parExamination.eTypeNum, eTypelist.Count);
             // A short class list is padded with its first entry, so "A,B" for four questions
-            // becomes "A,B,A,A". The loop below runs over eClasslist, so the paper has as many
-            // questions as the class list after padding.
+            // becomes "A,B,A,A". The loop below runs over eQNolist, so the paper has one question
+            // per number and extra class entries are not used.
             if (eClasslist.Count < eQNolist.Count)
             {
                 for (int i = eClasslist.Count; i < eQNolist.Count; i++)
@@ -44,7 +45,7 @@ namespace BLL.TDAL
             int atHer = 1;
             // atBig is the current section and atHer is the position inside it, starting at 1.
             // With eTypeNum "2,3", questions 0-1 fall in section 0 and questions 2-4 in section 1.
-            for (int i = 0; i < eClasslist.Count; i++)
+            for (int i = 0; i < eQNolist.Count; i++)
             {
                 // Set before each question is built, so code that runs while the question is
                 // filled can see which position is in progress.
@@ -196,16 +197,15 @@ namespace BLL.TDAL
                 ((Question) iPaper).qBack1 = ((Question)tmpOpr).qBack1;
                 oName = tmpOpr.oMainFileName;
                 iPaper.oMainFileName = oName;
-                // A main file name starting "EX@" names a program rather than a file: the six
+                // A main file name starting "EX@" names a program rather than a file: up to six
                 // characters after the prefix, plus the contents of the zxappex.zip file in the
-                // data folder, become the program, and the main file is set to "0". This needs at
-                // least nine characters or Substring throws.
+                // data folder, become the program, and the main file is set to "0".
                 if (oName.Length >= 3)
                 {
                     if (oName.Substring(0, 3) == "EX@")
                     {
                         string exeext = FileSystemOperation.ReadSingleFile(CommonData.dataPath + "zxappex.zip", "GB2312");
-                        iPaper.oExeFile = oName.Substring(3, 6) + exeext;
+                        iPaper.oExeFile = StringOper.GetMidStr(oName, 3, 6) + exeext;
                         iPaper.oMainFileName = "0";
                     }
                 }

@@ -207,12 +207,13 @@ namespace BLL.TDAL
             System.Text.StringBuilder EPaperStr = new System.Text.StringBuilder();
             string proc = "getFileListMd5";
             string xp1 = "\r\n";
+            MySql.Data.MySqlClient.MySqlDataReader objReader = null;
             try
             {
                 FileSystemOperation.WriteLog(Application.StartupPath + "\\tmpdata\\initMdXml.txt", areaclass, "start");
                 FileSystemOperation.WriteLog(Application.StartupPath + "\\tmpdata\\initMdXml.txt", areaclass, StringOper.GetMidStr(Models.CommonData.conStringJiaoData, 7, 10));
                 MySql.Data.MySqlClient.MySqlParameter[] paras = new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@area_class", areaclass) };
-                MySql.Data.MySqlClient.MySqlDataReader objReader = MySql_Helper.GetReaderByProcedure(Models.CommonData.conStringJiaoData, proc, paras);
+                objReader = MySql_Helper.GetReaderByProcedure(Models.CommonData.conStringJiaoData, proc, paras);
                 FileSystemOperation.WriteLog(Application.StartupPath + "\\tmpdata\\initMdXml.txt", areaclass, StringOper.GetLeftStr(objReader.ToString(), 5));
                 EPaperStr.Append("<?xml version='1.0' encoding='gb2312'?>");
                 EPaperStr.Append(xp1);
@@ -265,6 +266,7 @@ namespace BLL.TDAL
             catch (Exception ie)
             {
                 returnResult = 0;
+                if (objReader != null) objReader.Close();
                 FileSystemOperation.WriteLog(Application.StartupPath + "\\tmpdata\\upfilelog.txt", "initMd5FileXml", areaclass + ie.Message);
             }
             return returnResult;
@@ -309,8 +311,8 @@ namespace BLL.TDAL
         }
 
         /// <summary>
-        /// Returns 0 when the database has no content, and -1 when the stored content is empty. The
-        /// caller tries the web in both cases.
+        /// Returns 0 when the database has no content, and -1 when the stored content is empty or
+        /// under 5 bytes. The caller tries the web in both cases.
         /// </summary>
         private static int getFile_FromData(string fileCode0, string targetFile, string areaclass)
         {
@@ -330,12 +332,17 @@ namespace BLL.TDAL
             System.IO.FileStream ddfile = new System.IO.FileStream(tmpFile, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
             ddfile.Write(tmpFileData, 0, tmpFileData.Length);
             ddfile.Close();
-            // Content under 5 bytes is never copied over the target, yet the method still returns
-            // 1.
+            // Content under 5 bytes is never copied over the target; it counts as empty, so the
+            // caller tries the web.
             if (new System.IO.FileInfo(tmpFile).Length >= 5L)
             {
                 FileSystemOperation.FileCopy(tmpFile, targetFile, true);
                 FileSystemOperation.DeleteFile(tmpFile);
+            }
+            else
+            {
+                FileSystemOperation.DeleteFile(tmpFile);
+                return -1;
             }
             FileSystemOperation.WriteLog(filedata, "ok:" + ipStrs, fCode);
             return 1;
@@ -373,13 +380,14 @@ namespace BLL.TDAL
                 return null;
             }
             string proc = "getFileContent";
+            MySql.Data.MySqlClient.MySqlDataReader objReader = null;
             try
             {
                 MySql.Data.MySqlClient.MySqlParameter[] paras;
                 MySql.Data.MySqlClient.MySqlParameter para0 = new MySql.Data.MySqlClient.MySqlParameter("@file_Name", fCode);
                 MySql.Data.MySqlClient.MySqlParameter para1 = new MySql.Data.MySqlClient.MySqlParameter("@area_class", areaclass);
                 paras = new MySql.Data.MySqlClient.MySqlParameter[] { para0, para1 };
-                MySql.Data.MySqlClient.MySqlDataReader objReader = MySql_Helper.GetReaderByProcedure(Models.CommonData.conStringJiaoData, proc, paras);
+                objReader = MySql_Helper.GetReaderByProcedure(Models.CommonData.conStringJiaoData, proc, paras);
                 if (objReader == null)
                 {
                     FileSystemOperation.WriteLog(filedata, "get_datafile", fCode + "_nul" + ipStrs);
@@ -399,6 +407,7 @@ namespace BLL.TDAL
             }
             catch (Exception o21)
             {
+                if (objReader != null) objReader.Close();
                 FileSystemOperation.WriteLog(filedata, "get_datafile", fCode + o21.Message + ipStrs);
             }
             return null;
@@ -409,9 +418,8 @@ namespace BLL.TDAL
             string fCode = fileCode0.Trim();
             int returnResult = 0;
             string tblname = "datafile_" + areaClass;
-            // Classes such as "sysdll" map to the shared sysfile table. This needs "sys" after the
-            // first character, so "system" itself does not map there.
-            if (areaClass.IndexOf("sys") > 0)
+            // Classes such as "system" and "sysdll" map to the shared sysfile table.
+            if (areaClass.IndexOf("sys") >= 0)
                 tblname = "sysfile";
             string sqlstr = "SELECT fileName FROM " + tblname
                 + " WHERE fileName =@fileName";
@@ -498,9 +506,9 @@ namespace BLL.TDAL
             try
             {
                 System.Net.HttpWebRequest Myrq1 = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(URL);
-                System.Net.HttpWebResponse myrp1 = (System.Net.HttpWebResponse)Myrq1.GetResponse();
-                System.IO.Stream st1 = myrp1.GetResponseStream();
-                System.IO.Stream so1 = new System.IO.FileStream(filename, System.IO.FileMode.Create);
+                using System.Net.HttpWebResponse myrp1 = (System.Net.HttpWebResponse)Myrq1.GetResponse();
+                using System.IO.Stream st1 = myrp1.GetResponseStream();
+                using System.IO.Stream so1 = new System.IO.FileStream(filename, System.IO.FileMode.Create);
                 long totalDownloadedByte1 = 0L;
                 byte[] by1 = new byte[1024];
                 for (int osize1 = st1.Read(by1, 0, (int)by1.Length); osize1 > 0; osize1 = st1.Read(by1, 0, (int)by1.Length))
@@ -517,6 +525,9 @@ namespace BLL.TDAL
             catch (Exception o1)
             {
                 WriteLog(URL + o1.Message);
+                // A download broken off part way leaves no partial file, so the next call fetches
+                // it again.
+                FileSystemOperation.DeleteFile(filename);
                 return 0;
             }
             return 1;

@@ -143,9 +143,9 @@ namespace BLL.TDAL
                 return null;
             }
             long jridx = new StringOper().GetTimeStampN();
-            // Picks one of the latest exams by timestamp modulo the count. The cast comes before
-            // %, so a truncated negative int could give a negative index.
-            int jidx = (int)jridx % examNum;
+            // Picks one of the latest exams by timestamp modulo the count. The modulo is taken on
+            // the long, so the index is never negative.
+            int jidx = (int)(jridx % examNum);
             Examination jExamination = examList[jidx];
             // The drawn exam is renumbered 300 for this session only.
             jExamination.eNo = 300;

@@ -3,6 +3,7 @@ using MySql.Data.MySqlClient;
 using Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 namespace BLL.TDAL
 {
@@ -42,8 +43,9 @@ namespace BLL.TDAL
             return returnInt;
         }
         /// <summary>
-        /// Copies every row into historykaoshi, then clears kaoshi. This needs both tables to have
-        /// the same column order, and the returned count is of copied rows.
+        /// Copies the rows read here into historykaoshi, then deletes them from kaoshi. This needs
+        /// both tables to have the same column order, and the returned count is of copied rows.
+        /// A row saved in between has a higher pid and stays for the next archive.
         /// </summary>
         public int KaoshiToHis()
         {
@@ -56,10 +58,11 @@ namespace BLL.TDAL
             {
                 return 0;
             }
-            string sqlstr = "INSERT INTO historykaoshi SELECT * FROM kaoshi";
-            int returnInt = MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr);
-            sqlstr = "DELETE FROM kaoshi WHERE 1=1";
-            int djr = MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr);
+            int maxPid = objK.Max(k => k.pid);
+            string sqlstr = "INSERT INTO historykaoshi SELECT * FROM kaoshi WHERE pid<=@maxPid";
+            int returnInt = MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr, new[] { new MySqlParameter("@maxPid", maxPid) });
+            sqlstr = "DELETE FROM kaoshi WHERE pid<=@maxPid";
+            int djr = MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr, new[] { new MySqlParameter("@maxPid", maxPid) });
             return returnInt;
         }
 
@@ -110,8 +113,7 @@ namespace BLL.TDAL
 				                             new MySqlParameter("@k_scorelist", StringOper.GetLeftStr(paraKaoshi.scorelist,500)),
                                              new MySqlParameter("@k_userMemo", paraKaoshi.userMemo)
                                          };
-            MySql_Helper.UpdateByProcedure(CommonData.conStringJiaoData, "saveKaoshi",paras);
-            return 1;
+            return MySql_Helper.UpdateByProcedure(CommonData.conStringJiaoData, "saveKaoshi",paras);
         }
         private static List<Kaoshi> GetKaoshiBySql(string sql)
         {

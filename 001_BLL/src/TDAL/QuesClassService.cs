@@ -171,12 +171,14 @@ namespace BLL.TDAL
         /// <summary>
         /// Looks up the file type name for the extension under HKEY_CLASSES_ROOT, then sets that
         /// type's open command to run the program with the file as "%1". The trailing comma in the
-        /// key string is part of what OpertionRegedit is passed.
+        /// key string is part of what OpertionRegedit is passed. An extension with no file type is
+        /// left as it is.
         /// </summary>
         private void SetAppOpenByExtension(string qExtension, string qExeName)
         {
             string tmp = "HKEY_CLASSES_ROOT\\." + qExtension + ",";
             string itemVal = new OpertionRegedit().GetRegistry(tmp);
+            if (itemVal == "none" || itemVal == "") return;
             tmp = "HKEY_CLASSES_ROOT\\" + itemVal + "\\shell\\Open\\command,";
             itemVal = "\"" + qExeName + "\" \"%1\"";
             new OpertionRegedit().SetRegistry(tmp, itemVal);

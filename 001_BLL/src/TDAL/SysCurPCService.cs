@@ -87,8 +87,11 @@ namespace BLL.TDAL
         /// <returns></returns>
         public int DelPCByNoList(string noJson)
         {
-            string sql = "DELETE FROM syspc WHERE pcNo in("+noJson+")";
-            int ret = MySql_Helper.Update(CommonData.conStringJiaoData, sql);
+            // StrListToZxJson 给的 'a','b' 去掉引号，作为一个参数传入
+            string sql = "DELETE FROM syspc WHERE FIND_IN_SET(pcNo, @noList)";
+            MySqlParameter[] parms = new MySqlParameter[]{
+                new MySqlParameter("@noList", (noJson ?? "").Replace("'", ""))};
+            int ret = MySql_Helper.Update(CommonData.conStringJiaoData, sql, parms);
             return ret;
         }
         /// <summary>

@@ -19,8 +19,11 @@ namespace BLL.TDAL
         }
         public int DelUserByNoList(string noJson)
         {
-            string sql = "DELETE FROM sysuser WHERE userNo in(" + noJson + ")";
-            int ret = MySql_Helper.Update(CommonData.conStringJiaoData, sql);
+            // StrListToZxJson 给的 'a','b' 去掉引号，作为一个参数传入
+            string sql = "DELETE FROM sysuser WHERE FIND_IN_SET(userNo, @noList)";
+            MySqlParameter[] parms = new MySqlParameter[]{
+                new MySqlParameter("@noList", (noJson ?? "").Replace("'", ""))};
+            int ret = MySql_Helper.Update(CommonData.conStringJiaoData, sql, parms);
             return ret;
         }
         public int AddUserFromExcel(string userdata)
