@@ -160,6 +160,10 @@ namespace Tests
             list.Rows[row].Selected = true;
             Raise(list, "OnCellClick", new DataGridViewCellEventArgs(0, row));
             Assert.Equal("第一题", Get<List<prePaper>>("prePaperList").Single().qDescription);
+            // 点试卷结构的行头也预览这一题：.NET 这时发出列号为 -1 的 CellClick（Mono 不发）
+            typeof(FrmTeacher).GetMethod("dGridPaperStructure_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(frm, new object[] { Get<DataGridView>("dGridPaperStructure"), new DataGridViewCellEventArgs(-1, 0) });
+            Assert.Equal("第一题", Get<TextBox>("txtCurQues").Text);
             Get<TextBox>("txtSelfExamName").Text = tag + "卷二";
             Click("btnSelfQuesSave");
             Click("btnSelfQuesSend");

@@ -67,8 +67,8 @@ namespace BridaLin
 
 
             // Clearing first makes a reload replace the rows instead of stacking new ones under
-            // the old.
-            splitConSelf.Panel1.Controls.Clear();
+            // the old. Disposing a control also takes it off the panel and frees its handle.
+            for (int i = splitConSelf.Panel1.Controls.Count - 1; i >= 0; i--) splitConSelf.Panel1.Controls[i].Dispose();
             // Rows are 38 px apart below an 8 px margin, and labels sit 3 px lower to line up with
             // the inputs. For row 2 the inputs are at y = 84 and the labels at 87.
             int _height = 38;

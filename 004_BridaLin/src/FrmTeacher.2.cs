@@ -256,9 +256,10 @@ namespace BridaLin
             
             //通过sender还原成原始的DataGridView类型，以供接下来使用  
             DataGridView currentdv = (DataGridView)sender;
-            // A header row click has a negative row index and nothing to preview.
+            // A header row click has a negative row index and nothing to preview. A row header
+            // click has column index -1 and still previews its row.
             if(e.RowIndex < 0) return;
-            DataGridViewColumn column = currentdv.Columns[e.ColumnIndex];
+            DataGridViewColumn column = e.ColumnIndex < 0 ? null : currentdv.Columns[e.ColumnIndex];
             this.lblCurTno.Text = StringOper.ObjectToString(currentdv.Rows[e.RowIndex].Cells["tNo"].Value);
             string tClass = StringOper.ObjectToString(currentdv.Rows[e.RowIndex].Cells["tClass"].Value);
             string qDescription = StringOper.ObjectToString(currentdv.Rows[e.RowIndex].Cells["qDescription"].Value);
@@ -684,6 +685,9 @@ namespace BridaLin
                 {
                     sErrMsg = "保存试题成功。\r\n点右边的“发送试卷”按钮让考生作答。";
                     this.SetExamList();
+                    // Only a saved paper clears the edit flag; after a failed save, switching
+                    // papers still prompts.
+                    isEditExam = false;
                 }
                 else
                 {
@@ -691,9 +695,6 @@ namespace BridaLin
                 }
 
                 MessageBox.Show(sErrMsg, sErrTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                // The edit flag is cleared even when saving fails, so switching papers afterwards
-                // will not prompt.
-                isEditExam = false;
             }
 
         }

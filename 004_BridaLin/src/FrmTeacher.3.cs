@@ -37,11 +37,7 @@ namespace BridaLin
             msg = "将要导入新的考试信息。\r\n是追加信息，还是覆盖原来的信息？\r\n\r\n追加请点“是”，覆盖请点“否”，还没想好请点“取消”。";
             msgTitle = "导入数据-请仔细阅读对话框";
             DialogResult res = MessageBox.Show(msg, msgTitle, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-            if (res == DialogResult.No)
-            {
-                new ExaminationManager().DelJiaoExam(-1);
-            }
-            else if (res == DialogResult.Cancel)
+            if (res == DialogResult.Cancel)
             {
                 return;
             }
@@ -80,6 +76,12 @@ namespace BridaLin
                     eTypeNum = listColumn[2],
                 };
                 int flag = 0;
+                // 覆盖时，读到第一条有效的考试信息才删除原来的；文件读不出或没有有效行时原来的都还在
+                if (res == DialogResult.No)
+                {
+                    new ExaminationManager().DelJiaoExam(-1);
+                    res = DialogResult.Yes;
+                }
                 {
                     rowsModi += new ExaminationManager().AddModiJiaoExam(model, flag);
                 }
@@ -429,6 +431,8 @@ namespace BridaLin
 
         private void btnMainQues_Click(object sender, EventArgs e)
         {
+            // 换上新图后释放上一张，不留句柄和文件锁
+            Image oldHelp = picHelp.Image;
             pictureBox2.Visible = !pictureBox2.Visible;
             if (pictureBox2.Visible)
             {
@@ -446,6 +450,7 @@ namespace BridaLin
                 picHelp.Image = new Bitmap(Path.Combine(System.Windows.Forms.Application.StartupPath, "jhelp2.png"));
 #endif
             }
+            oldHelp?.Dispose();
         }
 
         protected override void Dispose(bool disposing)

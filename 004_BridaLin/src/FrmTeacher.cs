@@ -301,7 +301,7 @@ namespace BridaLin
         private void btnSetPathDoc_Click(object sender, EventArgs e)
         {
             string path = StringOper.DelRightChar(CommonData.userDefaultPath, '/');
-            path = StringOper.DelRightChar(CommonData.userDefaultPath, '\\');
+            path = StringOper.DelRightChar(path, '\\');
             // Only the last folder name of the default path is kept and placed under the user's
             // Documents folder.
             path = System.IO.Path.GetFileName(path);
@@ -315,7 +315,7 @@ namespace BridaLin
             if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 string path = StringOper.DelRightChar(CommonData.userDefaultPath, '/');
-                path = StringOper.DelRightChar(CommonData.userDefaultPath, '\\');
+                path = StringOper.DelRightChar(path, '\\');
                 // The last folder name of the default path is appended to the chosen folder rather
                 // than replacing it.
                 path = System.IO.Path.GetFileName(path);
@@ -805,6 +805,7 @@ namespace BridaLin
         {
             string qMsg = "确实要退出考试练习系统吗？退出考试系统考生将不能继续答题！";
             string qTitle = "退出系统";
+            bool ksBrushOn = timerKsBrush.Enabled, startOn = timerStart.Enabled;
             timerKsBrush.Enabled = false;
             timerRegUser.Enabled = false;
             timerStart.Enabled = false;
@@ -817,9 +818,11 @@ namespace BridaLin
                     DialogResult dr = MessageBox.Show(qMsg, qTitle, MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                     if (dr == DialogResult.Cancel)
                     {
-                        // Cancelling re-enables only timerRegUser. timerKsBrush and timerStart
-                        // stay off after a cancelled exit.
+                        // Cancelling re-enables timerRegUser and puts timerKsBrush and timerStart
+                        // back as they were, so the exam list keeps refreshing.
                         timerRegUser.Enabled = true;
+                        timerKsBrush.Enabled = ksBrushOn;
+                        timerStart.Enabled = startOn;
                         e.Cancel = true;
                         return;
                     }
