@@ -181,7 +181,10 @@ namespace CydaDex
             dGridAreaSoft.Columns["areaName"].HeaderText = "请选择地区及级别";
             dGridAreaSoft.Columns["areaInfo"].FillWeight = 1;
 
+            // The select-button column stays in the grid across provinces; it is added once.
+            if (dGridAreaSoft.Columns.Contains("btnSelect")) return;
             DataGridViewButtonColumn btnColumn = new DataGridViewButtonColumn();
+            btnColumn.Name = "btnSelect";
             btnColumn.FillWeight = 15;
             btnColumn.HeaderText = "选中科目";
             btnColumn.UseColumnTextForButtonValue = true;
@@ -276,7 +279,8 @@ namespace CydaDex
             splitArea.Enabled = true;
             progressBar2.Visible = false;
 
-            selectKm();
+            // After a failed download the form stays open for the manual download button.
+            if (File.Exists(kmPath)) selectKm();
         }
 
         private void BtnClose_Click(object sender, EventArgs e)
