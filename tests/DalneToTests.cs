@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -69,6 +70,12 @@ namespace Tests
                 ((Button)frm.Controls.Find("btnIPOK", true)[0]).PerformClick();
                 Assert.Equal("localhost", File.ReadAllText(dir + "connect.ini"));
                 Assert.True(frm.Controls.Find("panIP", true)[0].Visible);
+
+                // 解析不了的主机名 ping 不通，报请求失败
+                List<string> boxes = TestSetup.WatchMessageBoxes();
+                frm.Controls.Find("txtSerIP", true)[0].Text = "nosuchhost.invalid";
+                ((Button)frm.Controls.Find("btnSetPing", true)[0]).PerformClick();
+                Assert.StartsWith("|请求失败！", Assert.Single(boxes));
             }
         }
     }

@@ -260,11 +260,13 @@ namespace DalneTo
         private string GetPing(string host)
         {
 
-            Ping ping = new Ping();
-            // Blocks the UI thread until a reply arrives or the request times out.
-            PingReply pingReply = ping.Send(host);
+            using Ping ping = new Ping();
+            // Blocks the UI thread until a reply arrives or the request times out. An empty or
+            // unresolvable host throws, and is reported as a failed request.
+            PingReply pingReply = null;
+            try { pingReply = ping.Send(host); } catch { }
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            if (pingReply.Status == IPStatus.Success)
+            if (pingReply?.Status == IPStatus.Success)
             {
                 sb.AppendLine(string.Format("Address: {0} ", pingReply.Address.ToString()));
                 sb.AppendLine(string.Format("RoundTrip time: {0} ", pingReply.RoundtripTime));
@@ -274,7 +276,7 @@ namespace DalneTo
                 sb.AppendLine("");
                 sb.AppendLine(string.Format("可以ping通，上面是详情。", pingReply.Buffer.Length));
             }
-            else if (pingReply.Status == IPStatus.TimedOut)
+            else if (pingReply?.Status == IPStatus.TimedOut)
             {
                 sb.AppendLine( "请求超时！\r\n请检查：\r\n防火墙是否关闭、网线是否松动、教师机IP是否正确。");
             }
