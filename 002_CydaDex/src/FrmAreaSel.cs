@@ -181,8 +181,8 @@ namespace CydaDex
             dGridAreaSoft.Columns["areaName"].HeaderText = "请选择地区及级别";
             dGridAreaSoft.Columns["areaInfo"].FillWeight = 1;
 
-            // The select-button column stays in the grid across provinces; it is added once.
-            if (dGridAreaSoft.Columns.Contains("btnSelect")) return;
+            // The previous province's select-button column, hidden by the loop above, is replaced.
+            if (dGridAreaSoft.Columns.Contains("btnSelect")) dGridAreaSoft.Columns.Remove("btnSelect");
             DataGridViewButtonColumn btnColumn = new DataGridViewButtonColumn();
             btnColumn.Name = "btnSelect";
             btnColumn.FillWeight = 15;
