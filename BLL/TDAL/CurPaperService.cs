@@ -64,15 +64,15 @@ namespace BLL.TDAL
                 tmpPaper.qBigClassName = atName;
 
                 tmpPaper.qHerNo = atHer;
-                ((Question)tmpPaper).qNo = GetTrueqNoByqClass(eQNolist[i], eClasslist[i]);
-                ((Question)tmpPaper).qClass = eClasslist[i];
+                tmpPaper.qNo = GetTrueqNoByqClass(eQNolist[i], eClasslist[i]);
+                tmpPaper.qClass = eClasslist[i];
                 tmpPaper.qScore = (float)StringOper.ObjectToNum(eValuelist[i]);
                 tmpPaper.uScore = 0;
                 tmpPaper.uAnswer = "";
                 tmpPaper.uState = 0;
                 tmpPaper.uErrInfo = "";
-                tmpPaper.uSign = SignQuesService.IsSignByClassNo(((Question) tmpPaper).qClass,
-                    ((Question) tmpPaper).qNo.ToString());
+                tmpPaper.uSign = SignQuesService.IsSignByClassNo(tmpPaper.qClass,
+                    tmpPaper.qNo.ToString());
 
                 // getPaperComplete may hand back a placeholder; it keeps cNo, atBigNo, qHerNo, score
                 // and sign set above.
@@ -99,9 +99,9 @@ namespace BLL.TDAL
         /// Folds a question number into the range 1..qNumber of its class. With qNumber 50: 120
         /// becomes 20, 100 becomes 50, 30 stays 30. A qNumber of 0 is treated as 1000.
         /// </summary>
-        private static int GetTrueqNoByqClass(string sourceNo0, string qClass)
+        private static int GetTrueqNoByqClass(string strSourceNo, string qClass)
         {
-            int sourceNo = StringOper.ObjectToInt(sourceNo0);
+            int sourceNo = StringOper.ObjectToInt(strSourceNo);
             QuesClass qclassInfo = QuesClassService.GetQuesClassInfoByClass(qClass);
             int resNo = sourceNo;
             int qnumber = StringOper.ObjectToInt(qclassInfo?.qNumber);
@@ -155,46 +155,46 @@ namespace BLL.TDAL
         /// </summary>
         private CurPaper getPaperComplete(CurPaper iPaper)
         {
-            if (((Question)iPaper).qNo == 0)
+            if (iPaper.qNo == 0)
             {
                 return getDefaultCurPaper(iPaper);
             }
-            if (QuesClassService.IsChoiceQues(((Question) iPaper).qClass))
+            if (QuesClassService.IsChoiceQues(iPaper.qClass))
             {
-                QChoice tmpchoice = QuestionService.GetChoiceByQnoClassXml(((Question) iPaper).qClass,
-                    ((Question) iPaper).qNo);
-                ((Question) iPaper).qId = ((Question) tmpchoice).qId;
+                QChoice tmpchoice = QuestionService.GetChoiceByQnoClassXml(iPaper.qClass,
+                    iPaper.qNo);
+                iPaper.qId = tmpchoice.qId;
                 iPaper.choiceA = tmpchoice.choiceA;
                 iPaper.choiceB = tmpchoice.choiceB;
                 iPaper.choiceC = tmpchoice.choiceC;
                 iPaper.choiceD = tmpchoice.choiceD;
-                ((Question) iPaper).qCaption =((Question)tmpchoice).qCaption ;
-                ((Question) iPaper).qTitle = ((Question) tmpchoice).qTitle;
-                ((Question) iPaper).qStAnswer = ((Question) tmpchoice).qStAnswer;
-                ((Question) iPaper).qAnalysis = ((Question) tmpchoice).qAnalysis;
+                iPaper.qCaption = tmpchoice.qCaption;
+                iPaper.qTitle = tmpchoice.qTitle;
+                iPaper.qStAnswer = tmpchoice.qStAnswer;
+                iPaper.qAnalysis = tmpchoice.qAnalysis;
                 iPaper.oFilePath = CommonData.userPath;
-                ((Question) iPaper).qInit = ((Question) tmpchoice).qInit;
-                ((Question) iPaper).qFileList = ((Question) tmpchoice).qFileList;
+                iPaper.qInit = tmpchoice.qInit;
+                iPaper.qFileList = tmpchoice.qFileList;
 
             }
             else
             {
-                QOperation tmpOpr = QuestionService.GetOprationInfoNoFile(((Question) iPaper).qClass,
-                    ((Question) iPaper).qNo);
+                QOperation tmpOpr = QuestionService.GetOprationInfoNoFile(iPaper.qClass,
+                    iPaper.qNo);
                 if (tmpOpr == null) return getDefaultCurPaper(iPaper);
-                QuesClass tmpClass = QuesClassService.GetQuesClassInfoByClass(((Question) iPaper).qClass);
+                QuesClass tmpClass = QuesClassService.GetQuesClassInfoByClass(iPaper.qClass);
                 if (tmpClass == null) return getDefaultCurPaper(iPaper);
                 string qTitle;
                 string oName;
-                ((Question) iPaper).qCaption = ((Question)tmpOpr).qCaption;
-                ((Question) iPaper).qId =((Question)tmpOpr).qId;
-                ((Question) iPaper).qStAnswer = ((Question)tmpOpr).qStAnswer;
-                ((Question) iPaper).qAnalysis = ((Question)tmpOpr).qAnalysis;
-                ((Question) iPaper).qInit = ((Question)tmpOpr).qInit;
+                iPaper.qCaption = tmpOpr.qCaption;
+                iPaper.qId = tmpOpr.qId;
+                iPaper.qStAnswer = tmpOpr.qStAnswer;
+                iPaper.qAnalysis = tmpOpr.qAnalysis;
+                iPaper.qInit = tmpOpr.qInit;
                 iPaper.oFilePath = getFullMainFolder(iPaper);
                 iPaper.oExeFile = tmpClass.qExeName;
                 iPaper.oAnsExe = tmpClass.qAnsExe;
-                ((Question) iPaper).qBack1 = ((Question)tmpOpr).qBack1;
+                iPaper.qBack1 = tmpOpr.qBack1;
                 oName = tmpOpr.oMainFileName;
                 iPaper.oMainFileName = oName;
                 // A main file name starting "EX@" names a program rather than a file: up to six
@@ -216,16 +216,16 @@ namespace BLL.TDAL
                 if (tmpClass.qPostfix.Length < 3) tmpPos = "";
                 // The [nopost] and [nopre] markers in a title switch off the class suffix or
                 // prefix for that question, and are then removed from the text.
-                if (((Question) tmpOpr).qTitle.IndexOf("[nopost]") >= 0)
+                if (tmpOpr.qTitle.IndexOf("[nopost]") >= 0)
                 {
                     tmpPos = "";
                 }
-                if (((Question) tmpOpr).qTitle.IndexOf("[nopre]") >= 0)
+                if (tmpOpr.qTitle.IndexOf("[nopre]") >= 0)
                 {
                     tmpPre = "";
                 }
-                ((Question)tmpOpr).qTitle = ((Question)tmpOpr).qTitle.Replace("[nopost]", "").Replace("[nopre]", "");
-                qTitle = tmpPre + ((Question) tmpOpr).qTitle + tmpPos;
+                tmpOpr.qTitle = tmpOpr.qTitle.Replace("[nopost]", "").Replace("[nopre]", "");
+                qTitle = tmpPre + tmpOpr.qTitle + tmpPos;
                 // Placeholders are replaced after prefix and suffix are joined, so the class texts
                 // can use them too. %kspath% must come after oFilePath is set above, and %ksfile%
                 // after any EX@ rewrite.
@@ -238,8 +238,8 @@ namespace BLL.TDAL
                 {
                     qTitle = qTitle.Replace("%*%", userPathOther);
                 }
-                ((Question) iPaper).qTitle = qTitle;
-                ((Question) iPaper).qFileList = ((Question) tmpOpr).qFileList;
+                iPaper.qTitle = qTitle;
+                iPaper.qFileList = tmpOpr.qFileList;
 
             }
             return iPaper;
@@ -253,7 +253,7 @@ namespace BLL.TDAL
         {
             string basePath = CommonData.userShowPath + "\\";
             string oPath;
-            string qSubPath = QuesClassService.GetQuesClassInfoByClass(((Question)iPaper).qClass).qSubPath.Trim();
+            string qSubPath = QuesClassService.GetQuesClassInfoByClass(iPaper.qClass).qSubPath.Trim();
             if (qSubPath.IndexOf("[rand]") >= 0)
             {
                 // The one character right after [rand] gives the digit count, limited to 1..10
@@ -276,7 +276,7 @@ namespace BLL.TDAL
                 qSubPath = qSubPath.Replace("[quesno]", StringOper.GetRightFixLength(iPaper.cNo+1, 2));
             }else if (qSubPath.IndexOf("[qno]") >= 0)
             {
-                qSubPath = qSubPath.Replace("[qno]", StringOper.GetRightFixLength(((Question) iPaper).qNo, 2));
+                qSubPath = qSubPath.Replace("[qno]", StringOper.GetRightFixLength(iPaper.qNo, 2));
             }else if (qSubPath.IndexOf("[bigno]") >= 0)
             {
                 qSubPath = qSubPath.Replace("[bigno]", StringOper.GetRightFixLength(iPaper.atBigNo + 1, 2));

@@ -190,7 +190,7 @@ namespace BLL.TDAL
                     // Spreads picks evenly from a start set by the exam number. With exam 2, 100
                     // questions and 4 needed: 3, 28, 53, 78. It divides by zero if the class has
                     // qNumber 0.
-                    int sqno = (int)((examNo + j * (qclassnum / needTypeNum)) % qclassnum) + 1;
+                    int sqno = (examNo + j * (qclassnum / needTypeNum)) % qclassnum + 1;
                     if (examNo == 400)
                     {
                         // Random picks may repeat the same question.
