@@ -26,9 +26,9 @@ namespace BLL.TDAL
         /// large file was just modified, 1 on a hash match or fresh download, and 0 or -1 on
         /// failure before the web fallback.
         /// </summary>
-        public static int initFileFromDataOrWeb(string fileCode0, string areaclass, int force = 0)
+        public static int initFileFromDataOrWeb(string fileCode, string areaclass, int force = 0)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             if (fCode.Length < 6)
             {
                 return 0;
@@ -138,9 +138,9 @@ namespace BLL.TDAL
         /// Asks the database for the stored hash of one file. Returns "" for a code under 3
         /// characters or on any database error.
         /// </summary>
-        public static string getDataFileMd5(string fileCode0, string areaclass)
+        public static string getDataFileMd5(string fileCode, string areaclass)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             string result = "";
             if ((fCode == null) || (fCode.Length < 3))
             {
@@ -151,8 +151,8 @@ namespace BLL.TDAL
             {
                 MySql.Data.MySqlClient.MySqlParameter[] paras;
                 MySql.Data.MySqlClient.MySqlParameter para0 = new MySql.Data.MySqlClient.MySqlParameter("@file_Name", fCode);
-                MySql.Data.MySqlClient.MySqlParameter part1 = new MySql.Data.MySqlClient.MySqlParameter("@area_class", areaclass);
-                paras = new MySql.Data.MySqlClient.MySqlParameter[] { para0, part1 };
+                MySql.Data.MySqlClient.MySqlParameter para1 = new MySql.Data.MySqlClient.MySqlParameter("@area_class", areaclass);
+                paras = new MySql.Data.MySqlClient.MySqlParameter[] { para0, para1 };
                 object o = MySql_Helper.GetSingleResultByProcedure(Models.CommonData.conStringJiaoData, proc, paras);
                 result = StringOper.ObjectToString(o);
             }
@@ -166,9 +166,9 @@ namespace BLL.TDAL
         /// Reads the hash from the local XML list, building the list first if it is missing.
         /// Returns "" if that build fails.
         /// </summary>
-        private static string getFileMd5FromXml(string fileCode0, string areaclass)
+        private static string getFileMd5FromXml(string fileCode, string areaclass)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             string result = "";
             string filename = ConfigFile.getMd5ListFile(areaclass);
             if (!System.IO.File.Exists(filename))
@@ -276,9 +276,9 @@ namespace BLL.TDAL
         /// With juge 1 and an existing file, returns 1 when its hash equals the listed hash.
         /// Returns 0 when either hash is unusable. A mismatched file is deleted and fetched again.
         /// </summary>
-        private static int initFileFromData(string fileCode0, string areaclass, int juge)
+        private static int initFileFromData(string fileCode, string areaclass, int juge)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             string targetFile = ConfigFile.getFullFilePathByClassCode(fCode, areaclass);
             try
             {
@@ -302,7 +302,7 @@ namespace BLL.TDAL
                     }
                     FileSystemOperation.DeleteFile(targetFile);
                 }
-                return getFile_FromData(fCode, targetFile, areaclass);
+                return getFileFromData(fCode, targetFile, areaclass);
             }
             catch
             {
@@ -314,9 +314,9 @@ namespace BLL.TDAL
         /// Returns 0 when the database has no content, and -1 when the stored content is empty or
         /// under 5 bytes. The caller tries the web in both cases.
         /// </summary>
-        private static int getFile_FromData(string fileCode0, string targetFile, string areaclass)
+        private static int getFileFromData(string fileCode, string targetFile, string areaclass)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             byte[] tmpFileData = getDataFileByte(fCode, areaclass);
             if (tmpFileData == null)
             {
@@ -352,14 +352,14 @@ namespace BLL.TDAL
         /// Returns the file bytes, or null for a class under 2 characters, a code under 3
         /// characters, no connection, no row, a null column or an error.
         /// </summary>
-        private static byte[] getDataFileByte(string fileCode0, string areaclass)
+        private static byte[] getDataFileByte(string fileCode, string areaclass)
         {
             if (areaclass.Trim().Length < 2)
             {
-                FileSystemOperation.WriteLog(filedata, "get_datafile", fileCode0 + "_|" + areaclass + ipStrs);
+                FileSystemOperation.WriteLog(filedata, "get_datafile", fileCode + "_|" + areaclass + ipStrs);
                 return null;
             }
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             if ((fCode == null) || (fCode.Length < 3))
             {
                 return null;
@@ -405,17 +405,17 @@ namespace BLL.TDAL
                 objReader.Close();
                 FileSystemOperation.WriteLog(filedata, "get_datafile", fCode + "_" + ipStrs);
             }
-            catch (Exception o21)
+            catch (Exception exp)
             {
                 if (objReader != null) objReader.Close();
-                FileSystemOperation.WriteLog(filedata, "get_datafile", fCode + o21.Message + ipStrs);
+                FileSystemOperation.WriteLog(filedata, "get_datafile", fCode + exp.Message + ipStrs);
             }
             return null;
         }
 
-        private static int upDataFile(string fileCode0, string areaClass, string md5, byte[] fileBin)
+        private static int upDataFile(string fileCode, string areaClass, string md5, byte[] fileBin)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             int returnResult = 0;
             string tblname = "datafile_" + areaClass;
             // Classes such as "system" and "sysdll" map to the shared sysfile table.
@@ -453,9 +453,9 @@ namespace BLL.TDAL
         /// zxrditdata, 4 to areadata, and any other length to the base URL plus the code. It
         /// downloads only when the target file is missing.
         /// </summary>
-        private static int getFileFromWeb(string fileCode0, string areaclass)
+        private static int getFileFromWeb(string fileCode, string areaclass)
         {
-            string fCode = fileCode0.Trim();
+            string fCode = fileCode.Trim();
             int returnResult = 0;
             string targetFile = ConfigFile.getFullFilePathByClassCode(fCode, areaclass);
             int itemInt = areaclass.Length;
@@ -505,26 +505,24 @@ namespace BLL.TDAL
             }
             try
             {
-                System.Net.HttpWebRequest Myrq1 = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(URL);
-                using System.Net.HttpWebResponse myrp1 = (System.Net.HttpWebResponse)Myrq1.GetResponse();
-                using System.IO.Stream st1 = myrp1.GetResponseStream();
-                using System.IO.Stream so1 = new System.IO.FileStream(filename, System.IO.FileMode.Create);
-                long totalDownloadedByte1 = 0L;
-                byte[] by1 = new byte[1024];
-                for (int osize1 = st1.Read(by1, 0, (int)by1.Length); osize1 > 0; osize1 = st1.Read(by1, 0, (int)by1.Length))
+                System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(URL);
+                using System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)request.GetResponse();
+                using System.IO.Stream stream = response.GetResponseStream();
+                using System.IO.Stream file = new System.IO.FileStream(filename, System.IO.FileMode.Create);
+                byte[] buffer = new byte[1024];
+                for (int size = stream.Read(buffer, 0, buffer.Length); size > 0; size = stream.Read(buffer, 0, buffer.Length))
                 {
-                    totalDownloadedByte1 = (long)osize1 + totalDownloadedByte1;
                     // Keeps the WinForms UI responsive during a long download on the UI thread.
                     System.Windows.Forms.Application.DoEvents();
-                    so1.Write(by1, 0, osize1);
+                    file.Write(buffer, 0, size);
                 }
-                so1.Close();
-                st1.Close();
+                file.Close();
+                stream.Close();
                 WriteLog(URL + filename);
             }
-            catch (Exception o1)
+            catch (Exception exp)
             {
-                WriteLog(URL + o1.Message);
+                WriteLog(URL + exp.Message);
                 // A download broken off part way leaves no partial file, so the next call fetches
                 // it again.
                 FileSystemOperation.DeleteFile(filename);
