@@ -124,14 +124,14 @@ namespace BridaLin
             return curStr;
         }
 
-        string getScoreExcelString(string sList0, int all = 0)
+        string getScoreExcelString(string scoreList, int all = 0)
         {
             if (all == 1)
             {
-                string curStr1 = StringOper.GetRightStrDel(sList0, "||");
+                string curStr1 = StringOper.GetRightStrDel(scoreList, "||");
                 return curStr1;
             }
-            string sList = StringOper.GetLeftStr(sList0, "||");
+            string sList = StringOper.GetLeftStr(scoreList, "||");
 
             List<string> list = StringOper.StrToList(sList);
             List<string> list2 = StringOper.StrToList(SysParaManager.GetSysValue("dClassList"));

@@ -132,12 +132,12 @@ namespace DalneTo
             }
 
         }
-        private static void downLoadFile(object serIP0)
+        private static void downLoadFile(object objSerIP)
         {
             // Restarts the countdown. Once the data is written the count jumps to 5, about three
             // seconds before the exam starts.
             timeCount = 20;
-            string serIP = GallaroSNormal.ObjectToString(serIP0);
+            string serIP = GallaroSNormal.ObjectToString(objSerIP);
             string port= getPort();
             if (port == null || port.Length < 3) port = "5166";
             new GallaroSNormal().Data2SysFile(serIP,port);
