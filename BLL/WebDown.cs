@@ -14,7 +14,7 @@ namespace BLL
             string filename = BLL.TDAL.ConfigFile.getFullFilePathByClassCode(fileCode, areaclass);
             if (!File.Exists(filename))
             {
-                int rearq = BLL.TDAL.DataFileService.initFileFromDataOrWeb(fileCode, areaclass, force);
+                BLL.TDAL.DataFileService.initFileFromDataOrWeb(fileCode, areaclass, force);
             }
             return basedir;
         }

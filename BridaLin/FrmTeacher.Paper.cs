@@ -80,7 +80,7 @@ namespace BridaLin
                 checkAnsJiao.Checked = false;
                 // With no current exam, the stored parameter is set to this marker and the
                 // checkbox is cleared.
-                int flag = new SysParaManager().SetJiaoSysValue("examansjiao", jansjiao);
+                new SysParaManager().SetJiaoSysValue("examansjiao", jansjiao);
                 DataGridViewColumn mSelect = new DataGridViewColumn();
                 mSelect.HeaderText = "当前考试试卷(未发送)";
                 dGridPaperCur.Columns.Clear();
@@ -138,8 +138,7 @@ namespace BridaLin
         /// <param name="qClass"></param>
         private void SetQuesDataByClass(string qClass)
         {
-            List<Question> queList = new List<Question>();
-            queList = QuestionManager.GetQuestionLightList(qClass);
+            List<Question> queList = QuestionManager.GetQuestionLightList(qClass);
             dGridQuesClassData.DataSource = queList;
 
             setdGridQuesClassDataSize();
@@ -187,7 +186,6 @@ namespace BridaLin
                 //选择行
                 this.lblCurClass.Text = lblAddClass.Text;
 
-                DataGridViewColumn column = currentdv.Columns[e.ColumnIndex];
                 object obj = currentdv.Rows[e.RowIndex].Cells["qNo"].Value;
                 int qNo = StringOper.ObjectToInt(obj);
                 ShowCurQues(this.lblCurClass.Text, qNo);
@@ -259,10 +257,8 @@ namespace BridaLin
             // A header row click has a negative row index and nothing to preview. A row header
             // click has column index -1 and still previews its row.
             if(e.RowIndex < 0) return;
-            DataGridViewColumn column = e.ColumnIndex < 0 ? null : currentdv.Columns[e.ColumnIndex];
             this.lblCurTno.Text = StringOper.ObjectToString(currentdv.Rows[e.RowIndex].Cells["tNo"].Value);
             string tClass = StringOper.ObjectToString(currentdv.Rows[e.RowIndex].Cells["tClass"].Value);
-            string qDescription = StringOper.ObjectToString(currentdv.Rows[e.RowIndex].Cells["qDescription"].Value);
             this.lblCurClass.Text = tClass;
 
             int qNo = StringOper.ObjectToInt(currentdv.Rows[e.RowIndex].Cells["tQNo"].Value);
@@ -438,15 +434,13 @@ namespace BridaLin
             {
                 string strErrMsg = "请重新选择试题类型或者修改分值。";
                 string strCap = "分数不能为0";
-                DialogResult drs = MessageBox.Show(strErrMsg, strCap,
-                                                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(strErrMsg, strCap, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             else if (icomClass.SelectedIndex == 0)
             {
                 string strErrMsg = "请重新选择一个具体的题目类型。";
                 string strCap = "请选择类型";
-                DialogResult drs = MessageBox.Show(strErrMsg, strCap,
-                                                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(strErrMsg, strCap, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             else if (txtSelfTno.Text.Trim() == "" || 
                 StringOper.StrToList(txtSelfTno.Text,0,',') == null ||
@@ -454,8 +448,7 @@ namespace BridaLin
             {
                 string strErrMsg = "请至少选择一个题目。";
                 string strCap = "请选择题目";
-                DialogResult drs = MessageBox.Show(strErrMsg, strCap,
-                                                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(strErrMsg, strCap, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             else
             {
@@ -608,15 +601,13 @@ namespace BridaLin
             {
                 sErrMsg = "请先输入考试名称（例：XX年第一学期期中考试）。";
                 sErrTitle = "名称为空";
-                DialogResult drs = MessageBox.Show(sErrMsg, sErrTitle,
-                                                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(sErrMsg, sErrTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             else if (prePaperList == null || prePaperList.Count <= 0)
             {
                 sErrMsg = "请先生成试题。\r\n点左边的“添加题目”可以添加试题。";
                 sErrTitle = "未生成试题";
-                DialogResult drs = MessageBox.Show(sErrMsg, sErrTitle,
-                                                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(sErrMsg, sErrTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             else
             {

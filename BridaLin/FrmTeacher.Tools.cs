@@ -128,8 +128,7 @@ namespace BridaLin
         {
             if (all == 1)
             {
-                string curStr1 = StringOper.GetRightStrDel(scoreList, "||");
-                return curStr1;
+                return StringOper.GetRightStrDel(scoreList, "||");
             }
             string sList = StringOper.GetLeftStr(scoreList, "||");
 
@@ -217,7 +216,7 @@ namespace BridaLin
             string filename = System.Windows.Forms.Application.StartupPath + "\\CydaDex.exe";
             if (File.Exists(filename))
             {
-                Process pro = Process.Start(filename);
+                Process.Start(filename);
             }
         }
 
@@ -399,7 +398,7 @@ namespace BridaLin
             {
                 return;
             }
-            int v = startWebSer();
+            startWebSer();
             dataLoaded = false;
             FirstLoadData();
             if (dataLoaded)

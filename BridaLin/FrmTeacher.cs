@@ -867,10 +867,10 @@ namespace BridaLin
             // as nothing else removes the marker.
             if (CommonData.tmpString.IndexOf("updatafromxml") < 0)
             {
-                int result = new DataFileService().initDataFromXml(CommonData.kmdm);
-                int result1 = new DataFileService().initDataFromXml(CommonData.face);
-                int result2 = new DataFileService().initDataFromXml("system");
-                int result3 = new DataFileService().initDataFromXml("sysdll");
+                new DataFileService().initDataFromXml(CommonData.kmdm);
+                new DataFileService().initDataFromXml(CommonData.face);
+                new DataFileService().initDataFromXml("system");
+                new DataFileService().initDataFromXml("sysdll");
                 List<string> qClassList = new QuesClassService().GetQClassList();
                 foreach (string qClass in qClassList)
                 {
@@ -891,7 +891,7 @@ namespace BridaLin
                         FileSystemOperation.FileCopy(srcFileMD, fileMD, true);
 
                     }
-                    int result4 = new DataFileService().initDataFromXml(qClass);
+                    new DataFileService().initDataFromXml(qClass);
                 }
                 CommonData.tmpString += "updatafromxml";
             }
@@ -944,15 +944,15 @@ namespace BridaLin
                 {
                     return;
                 }
-                int result4 = new DataFileService().downFileList("system", 1);
-                int result5 = new DataFileService().downFileList("sysdll", 1);
-                int result1 = new DataFileService().downFileList(CommonData.kmdm, 0);
-                int result = new DataFileService().downFileList(CommonData.face, 0);
+                new DataFileService().downFileList("system", 1);
+                new DataFileService().downFileList("sysdll", 1);
+                new DataFileService().downFileList(CommonData.kmdm, 0);
+                new DataFileService().downFileList(CommonData.face, 0);
                 FileSystemOperation.WriteLog(filename, CommonData.kmdm, "teadatastart....", "", "");
                 List<string> qClassList = new QuesClassService().GetQClassList();
                 foreach (string qClass in qClassList)
                 {
-                    int result2 = new DataFileService().downFileList(qClass, 1);
+                    new DataFileService().downFileList(qClass, 1);
                 }
                 FileSystemOperation.WriteFile(filename, "teadataend....", "GB2312");
             }

@@ -300,10 +300,10 @@ namespace CydaDex
             }
             splitArea.Enabled = false;
 
-            int rtnLong = new DataFileService().downFileList(CommonData.kmdm, 0);
+            new DataFileService().downFileList(CommonData.kmdm, 0);
 
             new SysSubjectManager().getFengMian();
-            int fengmianLong = new DataFileService().downFileList(CommonData.face, 0);
+            new DataFileService().downFileList(CommonData.face, 0);
 
             FileSystemOperation.CloseRunApp("zxrdexam");
             FileSystemOperation.CloseRunApp("BridaLin");

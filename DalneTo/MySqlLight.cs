@@ -56,15 +56,14 @@ namespace DalneTo
                 }
                 // CloseConnection ties the connection to the reader, so the caller must close the
                 // reader to release it.
-                MySqlDataReader read = thisCmd.ExecuteReader(CommandBehavior.CloseConnection);
-                return read;
+                return thisCmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (Exception e)
             {
                 thisConn.Close();
-                string xx = "调用带参数GetReader时发生错误" + e.Message;
-                WriteLog(xx);
-                throw new Exception(xx);
+                string log = "调用带参数GetReader时发生错误" + e.Message;
+                WriteLog(log);
+                throw new Exception(log);
             }
         }
         /// <summary>
@@ -97,15 +96,14 @@ namespace DalneTo
                 {
                     thisCmd.Parameters.AddRange(param);
                 }
-                MySqlDataReader read = thisCmd.ExecuteReader(CommandBehavior.CloseConnection);
-                return read;
+                return thisCmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (Exception e)
             {
                 thisConn.Close();
-                string xx1 = "调用存储过程GetReader时发生错误" + e.Message;
-                WriteLog(xx1);
-                throw new Exception(xx1);
+                string log = "调用存储过程GetReader时发生错误" + e.Message;
+                WriteLog(log);
+                throw new Exception(log);
             }
 
         }

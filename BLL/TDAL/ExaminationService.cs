@@ -85,8 +85,7 @@ namespace BLL.TDAL
                     // Out-of-range or unloaded exams give null.
                     if (CommonData.AllExamList == null) return null;
                     if (eNo >= CommonData.AllExamList.Count) return null;
-                    Examination exp = CommonData.AllExamList[eNo];
-                    return exp; 
+                    return CommonData.AllExamList[eNo];
                 }
             }
         }

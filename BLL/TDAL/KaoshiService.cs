@@ -62,7 +62,7 @@ namespace BLL.TDAL
             string sqlstr = "INSERT INTO historykaoshi SELECT * FROM kaoshi WHERE pid<=@maxPid";
             int returnInt = MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr, new[] { new MySqlParameter("@maxPid", maxPid) });
             sqlstr = "DELETE FROM kaoshi WHERE pid<=@maxPid";
-            int djr = MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr, new[] { new MySqlParameter("@maxPid", maxPid) });
+            MySql_Helper.Update(CommonData.conStringJiaoData, sqlstr, new[] { new MySqlParameter("@maxPid", maxPid) });
             return returnInt;
         }
 
