@@ -13,7 +13,7 @@ namespace BLL
         /// </summary>
         public void startSelfData()
         { 
-            bool isQlToOk = false;
+            bool isSqlRunning = false;
             try
             {
                 //确保第一次进来，数据库也已启动
@@ -22,7 +22,7 @@ namespace BLL
                 {
                     if (pro.ProcessName.ToLower().IndexOf("zxsqld") >= 0)
                     {
-                        isQlToOk = true;
+                        isSqlRunning = true;
                     }
                     pro.Dispose();
                 }
@@ -30,12 +30,12 @@ namespace BLL
             }
             catch (Exception exp)
             {
-                // On failure isQlToOk stays false, so the start script still runs.
+                // On failure isSqlRunning stays false, so the start script still runs.
                 Common.FileSystemOperation.WriteLog(BLL.TDAL.ConfigFile.getErrLogFile(), "startd", exp.Message, Models.CommonData.curPC.pcNumZcm, Models.CommonData.kmdm);
             }
 
 
-            if (!isQlToOk)
+            if (!isSqlRunning)
             {
                 //数据库未启动时运行启动脚本
                 string strTmpBat = System.Windows.Forms.Application.StartupPath + "\\startsql.bat";

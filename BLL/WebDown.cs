@@ -21,15 +21,15 @@ namespace BLL
 
         public void downSoft(string title)
         {
-            new TDAL.WebDownService().downSoft(title,0);
+            new TDAL.WebDownService().downSoft(title, Models.DownSoft.pk);
         }
 
         /// <summary>
-        /// Same download call as downSoft, with mode 1 instead of 0.
+        /// Same download call as downSoft, for the video instead of the software package.
         /// </summary>
         public void  downVideo(string title)
         {
-            new TDAL.WebDownService().downSoft(title, 1);
+            new TDAL.WebDownService().downSoft(title, Models.DownSoft.video);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace BLL
         /// <returns>下载地址</returns>
         public string getDownSoftUrl()
         {
-            return new TDAL.WebDownService().getDownSoftUrl(0);
+            return new TDAL.WebDownService().getDownSoftUrl(Models.DownSoft.pk);
 
         }
 

@@ -36,7 +36,7 @@ namespace BLL.TDAL
             }
             return strFile;
         }
-        public static string getContactFile21()
+        public static string getContactFile()
         {
             string contactFile = Application.StartupPath + "\\aboutus.ini";
             if (!File.Exists(contactFile))
@@ -47,7 +47,7 @@ namespace BLL.TDAL
             }
             return contactFile;
         }
-        public static string getParaUserFile24()
+        public static string getParaUserFile()
         {
             string strFile = getFullPathByClass(CommonData.kmdm) + "289024.rar";
             return strFile;

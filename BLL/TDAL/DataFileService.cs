@@ -192,7 +192,7 @@ namespace BLL.TDAL
         /// </summary>
         public int initMd5FileXml(string areaclass)
         {
-            string filename2 = ConfigFile.getMd5ListFile(areaclass);
+            string md5ListFile = ConfigFile.getMd5ListFile(areaclass);
             // The connection is tested again only when the cached result lacks "success". A second
             // check stops the build when the retest also fails.
             if (Models.CommonData.connBackResult.IndexOf("success") < 0)
@@ -260,7 +260,7 @@ namespace BLL.TDAL
                 objReader.Close();
                 // The file is written only after the reader has been fully read, so a failure part
                 // way through leaves the old list in place.
-                FileSystemOperation.WriteFile(filename2, EPaperStr.ToString(), "GB2312");
+                FileSystemOperation.WriteFile(md5ListFile, EPaperStr.ToString(), "GB2312");
                 returnResult = 1;
             }
             catch (Exception ie)

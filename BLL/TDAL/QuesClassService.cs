@@ -154,11 +154,11 @@ namespace BLL.TDAL
             }
             return qList;
         }
-        public static bool IsChoiceQues(string qClass2)
+        public static bool IsChoiceQues(string qClass)
         {
             // Two spaces are added so that an empty class still has a first character; only
             // classes starting A, B or C are choice questions.
-            string qs = (qClass2.Trim()+"  ").Substring(0, 1);
+            string qs = (qClass.Trim()+"  ").Substring(0, 1);
             if (qs=="A" || qs=="B" || qs=="C")
             {
                 return true;

@@ -32,7 +32,7 @@ namespace BLL.TDAL
             FileSystemOperation.WriteLog(logFile1, "GetConSuccess", connstatus);
             return connstatus;
         }
-        public string GetConSuccess1(string connTmpStr)
+        public string GetConSuccessByKm(string connTmpStr)
         {
             string connstatus = "nocon";
             string logFile1 = System.Windows.Forms.Application.StartupPath + "\\loadlog.txt";

@@ -10,7 +10,7 @@ namespace BLL.TDAL
         /// </summary>
         public static string GetSysValue(string clpara)
         {
-            string sysValue = FileSystemOperation.GetValueFromSimDataFile(ConfigFile.getParaUserFile24(), clpara);
+            string sysValue = FileSystemOperation.GetValueFromSimDataFile(ConfigFile.getParaUserFile(), clpara);
             if (sysValue == "") sysValue = GetSysValueFromXml(clpara);
             return sysValue;
         }
@@ -31,7 +31,7 @@ namespace BLL.TDAL
         /// </summary>
         public int SetSysValue(string clpara, string sysValue)
         {
-            FileSystemOperation.SetValueToSimDataFile(ConfigFile.getParaUserFile24(), clpara, sysValue);
+            FileSystemOperation.SetValueToSimDataFile(ConfigFile.getParaUserFile(), clpara, sysValue);
             return 1;
         }
     }

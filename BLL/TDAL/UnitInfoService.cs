@@ -38,7 +38,7 @@ namespace BLL.TDAL
                         uName = XMLHelper.GetSonStringByXpath(node, "uName"),
                         uQuesCount = StringOper.ObjectToInt(XMLHelper.GetSonStringByXpath(node, "uQuesCount")),
                         uListStyle = XMLHelper.GetSonStringByXpath(node, "uListStyle"),
-                        uQNoList = StringOper.StrToList(AAToString(XMLHelper.GetSonStringByXpath(node, "uQNoList"), StringOper.ObjectToInt(XMLHelper.GetSonStringByXpath(node, "uQuesCount"))), 0, ','),
+                        uQNoList = StringOper.StrToList(QNoListOrAll(XMLHelper.GetSonStringByXpath(node, "uQNoList"), StringOper.ObjectToInt(XMLHelper.GetSonStringByXpath(node, "uQuesCount"))), 0, ','),
                         uDnameList = StringOper.StrToList(XMLHelper.GetSonStringByXpath(node, "uDnameList"), 0, ',')
                     });
                 }
@@ -130,10 +130,10 @@ namespace BLL.TDAL
         private static string M2NToString(string mton)
         {
             int k = mton.IndexOf("-");
-            int m2 = StringOper.ObjectToInt(mton.Substring(0, k));
+            int m = StringOper.ObjectToInt(mton.Substring(0, k));
             int n = StringOper.ObjectToInt(mton.Substring(k + 1));
             StringBuilder strlist = new StringBuilder();
-            for (int i = m2; i <= n; i++)
+            for (int i = m; i <= n; i++)
             {
                 strlist.Append(i);
                 strlist.Append(",");
@@ -146,10 +146,10 @@ namespace BLL.TDAL
         /// A value shorter than 8 characters is replaced by "1,2,...,k,", e.g. k=3 gives "1,2,3,";
         /// the trailing comma is left for StrToList to handle.
         /// </summary>
-        private static string AAToString(string mton, int k)
+        private static string QNoListOrAll(string qNoList, int k)
         {
-            string reStr = mton;
-            if (mton == null || mton.Length < 8)
+            string reStr = qNoList;
+            if (qNoList == null || qNoList.Length < 8)
             {
                 StringBuilder strlist = new StringBuilder();
                 for (int i = 1; i <= k; i++)
