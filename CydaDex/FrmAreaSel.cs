@@ -51,7 +51,7 @@ namespace CydaDex
         {
             dGridSign.Visible = true;
 
-            dGridSign.DataSource = getProvins();
+            dGridSign.DataSource = getProvinces();
 
             for (int i = 0; i < dGridSign.ColumnCount; i++)
             {
@@ -69,36 +69,36 @@ namespace CydaDex
         #endregion
 
         #region  获取省市列表
-        private List<Provinces> getProvins()
+        private List<Provinces> getProvinces()
         {
             List<Provinces> proList = new List<Provinces>();
             string proFile = new ConfigFile().getUserSetFile("province.txt");
-            List<string> provin1 = FileSystemOperation.ReadMultiFileToList(proFile, "GB2312");
+            List<string> provinLines = FileSystemOperation.ReadMultiFileToList(proFile, "GB2312");
             List<string> proARow = new List<string>();
-            for (int i = 0; i < provin1.Count; i++)
+            for (int i = 0; i < provinLines.Count; i++)
             {
                 Provinces aRow = new Provinces();
-                proARow = StringOper.StrToList(provin1[i], 3, ',');
+                proARow = StringOper.StrToList(provinLines[i], 3, ',');
                 aRow.areaCode0 = proARow[0];
                 aRow.areaName0 = proARow[1];
                 i++;
-                if (i < provin1.Count)
+                if (i < provinLines.Count)
                 {
-                    proARow = StringOper.StrToList(provin1[i], 3, ',');
+                    proARow = StringOper.StrToList(provinLines[i], 3, ',');
                     aRow.areaCode1 = proARow[0];
                     aRow.areaName1 = proARow[1];
                 }
                 i++;
-                if (i < provin1.Count)
+                if (i < provinLines.Count)
                 {
-                    proARow = StringOper.StrToList(provin1[i], 3, ',');
+                    proARow = StringOper.StrToList(provinLines[i], 3, ',');
                     aRow.areaCode2 = proARow[0];
                     aRow.areaName2 = proARow[1];
                 }
                 proList.Add(aRow);
             }
 
-            if (provin1.Count == 1)
+            if (provinLines.Count == 1)
             {
                 showCitySoftGrid(proList[0].areaName0, proList[0].areaCode0);
             }

@@ -37,7 +37,7 @@ namespace DalneTo
             try
             {
                 InitializeComponent();
-                SetPosition();
+                SetSchoolName();
 
                 // Any value of 90 or more makes the first tick, about half a second later, run
                 // FindSerIP and reset the count to 20.
@@ -54,7 +54,7 @@ namespace DalneTo
         /// <summary>
         /// 显示学校名称
         /// </summary>
-        private void SetPosition()
+        private void SetSchoolName()
         {
             string schoolPath = Application.StartupPath + "\\school.txt";
             lblSchool.Text = GallaroSNormal.ReadSingleFile(schoolPath);
