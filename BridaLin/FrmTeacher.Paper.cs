@@ -180,7 +180,6 @@ namespace BridaLin
             //通过sender还原成原始的DataGridView类型，以供接下来使用  
             DataGridView currentdv = (DataGridView)sender;
 
-            #region  新想法，首选选中还是行
             if (e.RowIndex >= 0 && e.ColumnIndex != -1)
             {
                 //选择行
@@ -217,7 +216,6 @@ namespace BridaLin
             }
             //选中的题目No
             txtSelfTno.Text = StringOper.DelRightChar(strQNo.ToString(), ',');
-            #endregion
         }
 
         private void setdGridUnitListSize()
@@ -314,7 +312,7 @@ namespace BridaLin
 
                 // The same list object is reassigned. Refresh redraws the swapped rows.
                 this.dGridPaperStructure.DataSource = prePaperList;
-                this.dGridPaperStructure.Refresh(); ;
+                this.dGridPaperStructure.Refresh();
                 this.lblCurTno.Text = tNo.ToString();
                 dGridPaperStructure.Rows[tNo - 1].Selected = true;
             }

@@ -274,7 +274,7 @@ namespace DalneTo
                 sb.AppendLine(string.Format("Don't fragment: {0} ", pingReply.Options.DontFragment));
                 sb.AppendLine(string.Format("Buffer size: {0} ", pingReply.Buffer.Length));
                 sb.AppendLine("");
-                sb.AppendLine(string.Format("可以ping通，上面是详情。", pingReply.Buffer.Length));
+                sb.AppendLine("可以ping通，上面是详情。");
             }
             else if (pingReply?.Status == IPStatus.TimedOut)
             {

@@ -161,9 +161,8 @@ namespace BLL.TDAL
             int irnd = DateTime.Now.Millisecond;
             Random ra = new System.Random(irnd);
             StringBuilder qis_sb = new StringBuilder();
-            List<string> items_list = new List<string>();
             List<string> one_list;
-            items_list = StringOper.StrToList(mutiList);
+            List<string> items_list = StringOper.StrToList(mutiList);
             int jNum = items_list.Count;
             int rnum, inum;
             for (int i = 0; i < jNum; i++)

@@ -128,7 +128,6 @@ namespace BLL.TDAL
         /// <returns></returns>
         private static List<SysPC> GetSysPCBySql(string sql, MySqlParameter[] param = null)
         {
-            List<SysPC> sysPCList = new List<SysPC>();
             MySqlDataReader objReader = MySql_Helper.GetReader(CommonData.conStringJiaoData, sql, param);
             return GetPcListByRead(objReader);
         }

@@ -68,10 +68,9 @@ namespace BLL.TDAL
                 ud.uDNo = i + (uNo + 1) * 1000;
                 ud.uClass = ui.uClass;
                 ud.uName = GetUNameByUnits(ui, i);
-                int qNo = ud.uDNo;
                 // The entry number is also the score key, so changing the numbering scheme orphans
                 // saved scores.
-                UserScore us = UserScoreService.GetUserScoreByeNo(qNo);
+                UserScore us = UserScoreService.GetUserScoreByeNo(ud.uDNo);
                 ud.eLastTime = us.eLastTime;
                 ud.eGoodScore = us.eGoodScore;
                 ud.eLastScore = us.eLastScore;
