@@ -133,25 +133,25 @@ namespace BridaLin
             string sList = StringOper.GetLeftStr(scoreList, "||");
 
             List<string> list = StringOper.StrToList(sList);
-            List<string> list2 = StringOper.StrToList(SysParaManager.GetSysValue("dClassList"));
+            List<string> classList = StringOper.StrToList(SysParaManager.GetSysValue("dClassList"));
             string curStr = "";
-            for (int i = 0; i < list2.Count; i++)
+            for (int i = 0; i < classList.Count; i++)
             {
-                string curStr0 = "";
+                string classScores = "";
                 foreach (string s in list)
                 {
                     if (s.Length > 3)
                     {
-                        string nn = s.Trim().Substring(0, 3).Trim();
-                        if (nn == list2[i])
+                        string itemClass = s.Trim().Substring(0, 3).Trim();
+                        if (itemClass == classList[i])
                         {
-                            string ss = s.Trim().Substring(3).Trim();
-                            curStr0 += ss + ";";
+                            string itemScore = s.Trim().Substring(3).Trim();
+                            classScores += itemScore + ";";
                         }
                     }
                 }
-                curStr0 = StringOper.DelRightChar(curStr0, ';');
-                curStr += curStr0 + ",";
+                classScores = StringOper.DelRightChar(classScores, ';');
+                curStr += classScores + ",";
             }
             return curStr;
         }

@@ -583,8 +583,8 @@ namespace BLL.TDAL
                         if (md5dataQ != txt_md5)
                         {
                             FileSystemOperation ffile = new FileSystemOperation();
-                            byte[] tmpFileData1 = ffile.File2Bytes(filename);
-                            returnResult += upDataFile(txt_code, qClass, txt_md5, tmpFileData1);
+                            byte[] fileBin = ffile.File2Bytes(filename);
+                            returnResult += upDataFile(txt_code, qClass, txt_md5, fileBin);
                             FileSystemOperation.WriteLog(Application.StartupPath + "\\tmpdata\\xml2data.txt", txt_code, qClass);
                         }
                     }

@@ -27,12 +27,12 @@ namespace BLL.TDAL
             }
             catch (Exception ex)
             {
-                string log1 = "连续失败" + ex.Message;
+                string log = "连续失败" + ex.Message;
                 if (!CommonData.isSerTeacher)
                 {
                     Common.FileSystemOperation.isRemote = 0;
                 }
-                WriteLog(log1);
+                WriteLog(log);
                 return null;
             }
         }
@@ -57,9 +57,9 @@ namespace BLL.TDAL
             }
             catch (Exception ex)
             {
-                string log1 = "调用 Update时发生错误" + ex.Message;
-                WriteLog(log1);
-                throw new Exception(log1);
+                string log = "调用 Update时发生错误" + ex.Message;
+                WriteLog(log);
+                throw new Exception(log);
             }
             finally
             {
@@ -137,9 +137,9 @@ namespace BLL.TDAL
             }
             catch (Exception ex)
             {
-                string log1 = "调用存储过程Update时发生错误" + ex.Message;
-                WriteLog(log1);
-                throw new Exception(log1);
+                string log = "调用存储过程Update时发生错误" + ex.Message;
+                WriteLog(log);
+                throw new Exception(log);
             }
             finally
             {

@@ -11,8 +11,8 @@ namespace BLL.TDAL
         public string GetConSuccess(string connTmpStr)
         {
             string connstatus = "nocon";
-            string logFile1 = System.Windows.Forms.Application.StartupPath + "\\loadlog.txt";
-            FileSystemOperation.WriteLog(logFile1, "GetConSuccess", "3-0");
+            string logFile = System.Windows.Forms.Application.StartupPath + "\\loadlog.txt";
+            FileSystemOperation.WriteLog(logFile, "GetConSuccess", "3-0");
             CommonData.conStringJiaoData = connTmpStr;
             MySqlParameter[] parms = new MySqlParameter[]{
                     new MySqlParameter("@my_con",connstatus)};
@@ -29,22 +29,22 @@ namespace BLL.TDAL
             }
             objReader.Close();
 
-            FileSystemOperation.WriteLog(logFile1, "GetConSuccess", connstatus);
+            FileSystemOperation.WriteLog(logFile, "GetConSuccess", connstatus);
             return connstatus;
         }
         public string GetConSuccessByKm(string connTmpStr)
         {
             string connstatus = "nocon";
-            string logFile1 = System.Windows.Forms.Application.StartupPath + "\\loadlog.txt";
-            FileSystemOperation.WriteLog(logFile1, "GetConSuccess", "4-0");
+            string logFile = System.Windows.Forms.Application.StartupPath + "\\loadlog.txt";
+            FileSystemOperation.WriteLog(logFile, "GetConSuccess", "4-0");
             CommonData.conStringJiaoData = connTmpStr;
             string mySql = "SELECT paraValue FROM parainfo WHERE paraName='km'";
             object objValue = MySql_Helper.GetSingleResult(CommonData.conStringJiaoData, mySql);
-            FileSystemOperation.WriteLog(logFile1, "GetConSuccess", "4-1");
+            FileSystemOperation.WriteLog(logFile, "GetConSuccess", "4-1");
             string kmStr = StringOper.ObjectToString(objValue);
             if (kmStr == "" || kmStr.Length<4) return connstatus;
             connstatus = "success-[" + kmStr + "]";
-            FileSystemOperation.WriteLog(logFile1, "GetConSuccess", connstatus);
+            FileSystemOperation.WriteLog(logFile, "GetConSuccess", connstatus);
             return connstatus;
         }
         public static string GetSysValueFromData(string clpara)
